@@ -36,6 +36,7 @@ internal partial class MainCanvas
         m_bmpMap.SetPixel(x, 255 - y, SD.Color.FromArgb(255, SD.Color.FromArgb(getTileColor(m_sbaMapTyp[y * 256 + x]))));
         m_iBMPWidth = 256;
         m_iBMPHeight = 256;
+        setGround3D(y, x);
     }
 
     public void putMap(Graphics g)
@@ -66,7 +67,8 @@ internal partial class MainCanvas
                 putRail(Rail.m_iFY[a], Rail.m_iFX[a], Rail.m_iTY[a], Rail.m_iTX[a], 0xC0C0C0);
             }
         }
-        putMapObjects(g);
+        putForms(g);
+        putTrains(g);
     }
 
     public void putCursorM(Graphics g)

@@ -301,7 +301,8 @@ internal partial class MainCanvas
     }
 
     /// <summary>
-    /// '*' cycles the zoom; the digits 1..5 open the menus of the command menu's rows.
+    /// '*' cycles the zoom, soft key 2 switches 2D and 3D, the digits 1..5 open the menus of the
+    /// command menu's rows.
     /// </summary>
     public void checkFunctionKey()
     {
@@ -310,6 +311,10 @@ internal partial class MainCanvas
         {
             renewBlockSize(-1);
             repaint();
+        }
+        if (m_sbaKey[8] == 1)
+        {
+            change3D();
         }
         for (a = 1; a <= 5; a++)
         {

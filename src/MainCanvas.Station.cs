@@ -16,7 +16,10 @@ internal partial class MainCanvas
     {
     }
 
-    public void putDiaData(sbyte[] d, int i)
+    /// <summary>
+    /// Draws station buildings' and platforms' marks on the 2D map.
+    /// </summary>
+    public void putForms(Graphics g)
     {
     }
 }

@@ -34,7 +34,7 @@ internal partial class MainCanvas
     {
     }
 
-    public void putMapObjects(Graphics g)
+    public void putTrains(Graphics g)
     {
     }
 }

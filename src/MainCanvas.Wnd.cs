@@ -25,7 +25,7 @@ internal partial class MainCanvas
         m_iWndCFCBalance = TUWnd2.create(0, "", "", "", "", "", "");
         m_iWndCFCRRate = TUWnd2.create(0, "16 ms", "20 ms", "40 ms", "50 ms", "100 ms", "200 ms", "1000 ms");
         m_iWndCFCFont = TUWnd2.create(0, "Large", "Medium", "Small");
-        m_iWndCFCEtc = TUWnd2.create(0, "", "Save to slot 1", "Save to slot 2", "", "2D / 3D", "Back to title");
+        m_iWndCFCEtc = TUWnd2.create(0, "", "Save to slot 1", "Save to slot 2", "", "Back to title");
         m_iWndDate = TUWnd2.create(0, "");
         m_iWndTime = TUWnd2.create(0, "");
         m_iWndFund = TUWnd2.create(0);

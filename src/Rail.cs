@@ -39,7 +39,4 @@ internal static partial class Rail
     public static int getAngle360(int n) => 0;
     public static int[] getAllAngle16(int my, int mx) => new int[0];
     public static byte isSetCross(int y, int x, int d) => 0;
-    public static int addForm(int my, int mx) => -1;
-    public static int[] getFormRYX(int n) => new int[2];
-    public static int getFormAngle360(int n) => 0;
 }
