@@ -1,15 +1,8 @@
-using SD = System.Drawing;
-
 /// <summary>
 /// The 2D map screen: tiles, track, cursors, and the date, time and fund windows.
 /// </summary>
 internal partial class MainCanvas
 {
-    /// <summary>
-    /// One pixel per tile, row 0 at the top (tile y 255), kept up to date by setMapTyp3D.
-    /// </summary>
-    public readonly SD.Bitmap m_bmpMap = new SD.Bitmap(256, 256);
-
     /// <summary>
     /// Plain colour of a tile type (see m_sbaMapTyp).
     /// </summary>
@@ -33,9 +26,6 @@ internal partial class MainCanvas
 
     public void setMapTyp3D(int y, int x)
     {
-        m_bmpMap.SetPixel(x, 255 - y, SD.Color.FromArgb(255, SD.Color.FromArgb(getTileColor(m_sbaMapTyp[y * 256 + x]))));
-        m_iBMPWidth = 256;
-        m_iBMPHeight = 256;
         setGround3D(y, x);
     }
 
@@ -53,12 +43,18 @@ internal partial class MainCanvas
         b = System.Math.Min(255, getMYfromSY(getHeight()) + 1);
         c = System.Math.Max(0, getMXfromSX(0) - 1);
         d = System.Math.Min(255, getMXfromSX(getWidth()) + 1);
-        if (a <= b && c <= d)
+        // Each row of tiles is filled in runs of one colour.
+        for (int h = a; h <= b; h++)
         {
-            g.m_g.InterpolationMode = SD.Drawing2D.InterpolationMode.NearestNeighbor;
-            g.m_g.PixelOffsetMode = SD.Drawing2D.PixelOffsetMode.Half;
-            g.m_g.DrawImage(m_bmpMap, new SD.Rectangle(getSXfromMX(c), getPYfromMY(b) - f + 1, (d - c + 1) * f, (b - a + 1) * f),
-                new SD.Rectangle(c, 255 - b, d - c + 1, b - a + 1), SD.GraphicsUnit.Pixel);
+            for (int i = c, l; i <= d; i = l)
+            {
+                int t = m_sbaMapTyp[h * 256 + i];
+                for (l = i + 1; l <= d && m_sbaMapTyp[h * 256 + l] == t; l++)
+                {
+                }
+                g.setColor(getTileColor(t));
+                g.fillRect(getSXfromMX(i), getPYfromMY(h) - f + 1, (l - i) * f, f);
+            }
         }
         for (a = 0; a < Rail.size(); a++)
         {
