@@ -175,23 +175,29 @@ internal partial class MainCanvas
         repaint();
     }
 
+    /// <summary>
+    /// Keeps the current day (yyyymmdd), month (yyyymm) and year, to see when they change.
+    /// </summary>
     public void setBeforeDate()
     {
         Calendar a = Calendar.getInstance();
         a.setTimeInMillis(m_la[0]);
-        m_iBeforeDay = a.get(6);
-        m_iBeforeMonth = a.get(5);
         m_iBeforeYear = a.get(4);
+        m_iBeforeMonth = m_iBeforeYear * 100 + a.get(5);
+        m_iBeforeDay = m_iBeforeMonth * 100 + a.get(6);
     }
 
+    /// <summary>
+    /// Runs the game time that has passed in steps of nextFrame, which hands back control at
+    /// each train event and every 10 game seconds.
+    /// </summary>
     public void frameGame(int ms)
     {
         int a;
         m_iNextCount = m_sba[2] > 0 ? 0 : System.Math.Min(m_iNextCount + ms * TIME_RATE, 3600000);
-        a = nextFrame(m_iNextCount);
-        m_iNextCount -= a;
-        if (a > 0)
+        while (m_iNextCount > 0 && m_la[0] < 165542400000L && (a = nextFrame(m_iNextCount)) > 0)
         {
+            m_iNextCount -= a;
             renewDate();
             repaint();
         }
@@ -243,13 +249,10 @@ internal partial class MainCanvas
         int a, b;
         Calendar c = Calendar.getInstance();
         c.setTimeInMillis(m_la[0]);
-        for (a = 0; a < 3; a++)
+        int[] d = { m_iBeforeDay, m_iBeforeMonth, m_iBeforeYear };
+        int[] f = { (c.get(4) * 100 + c.get(5)) * 100 + c.get(6), c.get(4) * 100 + c.get(5), c.get(4) };
+        for (a = 0; a < 3 && d[a] != f[a]; a++)
         {
-            b = c.get(6 - a);
-            if (b == (a == 0 ? m_iBeforeDay : a == 1 ? m_iBeforeMonth : m_iBeforeYear))
-            {
-                break;
-            }
             m_sdwa[a] = 0;
             m_sdwa[6 + a] = 0;
             for (b = 0; b < Train.size(); b++)
@@ -276,8 +279,11 @@ internal partial class MainCanvas
                 }
             }
         }
-        setBeforeDate();
-        setFund();
+        if (a > 0)
+        {
+            setBeforeDate();
+            setFund();
+        }
     }
 
     /// <summary>
