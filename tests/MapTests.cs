@@ -23,6 +23,15 @@ public class MapTests
     public void AnHourOfGameTimeGrowsTheTownAroundAStation()
     {
         var a = Play.newGame();
+        for (int c = 40; c < 80; c++)
+        {
+            for (int d = 40; d < 80; d++)
+            {
+                a.setMapTyp(c, d, 2);
+            }
+        }
+        a.RND_type = 1;
+        a.RND_count = 1;
         Station.resize(1);
         Station.m_Y[0] = 60;
         Station.m_X[0] = 60;
