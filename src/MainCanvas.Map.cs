@@ -77,6 +77,10 @@ internal partial class MainCanvas
         {
             selectRegion(m_iFY, m_iFX, m_swa[1], m_swa[2], m_iCmdNow == 31 ? -1 : -2);
         }
+        if (m_sba[6] == 1)
+        {
+            return;
+        }
         m_tug.setColor(16777215);
         g.drawRect(getSXfromMX(m_swa[2]), getPYfromMY(m_swa[1]) - m_iBlockSize + 1, m_iBlockSize - 1, m_iBlockSize - 1);
         g.drawRect(getSXfromMX(m_swa[2]) + 1, getPYfromMY(m_swa[1]) - m_iBlockSize + 2, m_iBlockSize - 3, m_iBlockSize - 3);
@@ -88,6 +92,10 @@ internal partial class MainCanvas
         if (m_iFY != -1)
         {
             putPlan();
+        }
+        if (m_sba[6] == 1)
+        {
+            return;
         }
         m_tug.setColor(16777215);
         g.fillRect(a - c, b - c, c * 2 + 1, c * 2 + 1);

@@ -1,0 +1,27 @@
+using SD = System.Drawing;
+using Xunit;
+
+public class View3DTests
+{
+    [Fact]
+    public void SoftKey2ShowsThe3DViewThatTheCursorKeysMove()
+    {
+        var a = Play.newGame();
+        a.setMapTyp(129, 128, 32);
+        Rail.add(12800, 12700, 12800, 13100);
+        Play.key(a, 8);
+        Assert.Equal(1, a.m_sba[6]);
+        int y = a.m_sdwa[12];
+        Play.key(a, 0);
+        Assert.True(a.m_sdwa[12] > y);
+        using var b = new SD.Bitmap(640, 480);
+        using (var c = SD.Graphics.FromImage(b))
+        {
+            a.paint(new Graphics(c));
+        }
+        SD.Color d = b.GetPixel(200, 300), f = b.GetPixel(356, 40);
+        Assert.True(d.G > d.R && d.G > d.B && f.B > f.G && f.B > f.R);
+        Play.key(a, 8);
+        Assert.Equal(0, a.m_sba[6]);
+    }
+}
