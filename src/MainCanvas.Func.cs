@@ -31,7 +31,7 @@ internal partial class MainCanvas
         int a;
         for (a = 0; a < 6; a++)
         {
-            TUWnd.setString(m_iWndCFCBalance, a, new J_String(string.Format("{0,-8} {1,-5} {2,13:N0}",
+            TUWnd.setString(m_iWndCFCBalance, a, new J_String(string.Format("{0}, {1}: {2:N0}",
                 a < 3 ? "Income" : "Expenses", new[] { "day", "month", "year" }[a % 3], m_sdwa[a < 3 ? a : a + 3])));
         }
         TUWnd.setString(m_iWndCFCEtc, 0, new J_String("Auto-save: " + (m_sba[5] != 0 ? "On" : "Off")));
@@ -132,7 +132,7 @@ internal partial class MainCanvas
     }
 
     /// <summary>
-    /// Reads slot back, rebuilds what is derived from it (tile indices, map bitmap, 3D ground)
+    /// Reads slot back, rebuilds what is derived from it (tile indices, 3D ground)
     /// and continues that game; an empty slot only says so.
     /// </summary>
     public void loadGame(int slot)

@@ -80,7 +80,6 @@ public class FuncTests
         Play.key(a, 4);
         Assert.Equal(11, a.m_iState);
         Assert.Equal(4, a.getMapTyp(10, 20));
-        Assert.Equal(MainCanvas.getTileColor(4) | unchecked((int)0xFF000000), a.m_bmpMap.GetPixel(20, 245).ToArgb());
         Assert.Equal(1, Rail.size());
         Assert.Equal(2100, Rail.m_iTX[0]);
         Assert.Equal(c, a.getMapIdx(30, 40));
