@@ -81,6 +81,7 @@ internal partial class MainCanvas
                 else
                 {
                     m_bStation = 1;
+                    putStationState(m_iWndStationName);
                     openWnd(m_iWndStationCmd);
                 }
                 break;

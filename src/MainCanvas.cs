@@ -4216,6 +4216,13 @@ internal partial class MainCanvas : Canvas
                 setMapIdx(Building.m_my[a], Building.m_mx[a], a);
             }
         }
+        for (a = 0; a < StBuild.size(); a++)
+        {
+            if (StBuild.isValid(a) != 0)
+            {
+                setMapIdx(StBuild.m_my[a], StBuild.m_mx[a], a);
+            }
+        }
         int b;
         int c;
         for (c = 0; c < 256; c++)

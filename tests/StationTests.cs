@@ -96,6 +96,9 @@ public class StationTests
         Play.key(a, 4);
         Assert.Equal(8, a.getMapTyp(103, 104));
         Assert.Equal(1, Form.isValid(p));
+        System.Array.Clear(a.m_sdwaMapIdx, 0, 65536);
+        a.setMapIdxAll();
+        Assert.Equal(c, a.m_sdwaMapIdx[103 * 256 + 104]);
     }
 
     [Fact]
