@@ -156,13 +156,6 @@ internal partial class MainCanvas
         setSaveAry(c);
         System.Array.Clear(m_sdwaMapIdx, 0, 65536);
         setMapIdxAll();
-        for (a = 0; a < StBuild.size(); a++)
-        {
-            if (getMapTyp(StBuild.m_my[a], StBuild.m_mx[a]) == 8)
-            {
-                setMapIdx(StBuild.m_my[a], StBuild.m_mx[a], a);
-            }
-        }
         for (a = 0; a < 256; a++)
         {
             for (b = 0; b < 256; b++)

@@ -1,15 +1,8 @@
-using SD = System.Drawing;
-
 /// <summary>
 /// Land commands: buy (31) and sell (32) a rectangle.
 /// </summary>
 internal partial class MainCanvas
 {
-    /// <summary>
-    /// Scratch surface for selectRegion's marks when it runs outside paint.
-    /// </summary>
-    private readonly SD.Bitmap m_bmpLand = new SD.Bitmap(1, 1);
-
     /// <summary>
     /// Cursor tile (y*256+x) of the price shown.
     /// </summary>
@@ -83,27 +76,21 @@ internal partial class MainCanvas
 
     /// <summary>
     /// selectRegion from the start corner to the cursor with s, or for 0 and -3 buyTochi and
-    /// sellTochi, their marks drawn off screen.
+    /// sellTochi. Their marks go to the back buffer, which the next paint covers.
     /// </summary>
     public void selectLand(int s)
     {
-        using (var a = SD.Graphics.FromImage(m_bmpLand))
+        if (s == 0)
         {
-            Graphics b = m_tug.m_g;
-            m_tug.m_g = new Graphics(a);
-            if (s == 0)
-            {
-                buyTochi();
-            }
-            else if (s == -3)
-            {
-                sellTochi();
-            }
-            else
-            {
-                selectRegion(m_iFY, m_iFX, m_swa[1], m_swa[2], s);
-            }
-            m_tug.m_g = b;
+            buyTochi();
+        }
+        else if (s == -3)
+        {
+            sellTochi();
+        }
+        else
+        {
+            selectRegion(m_iFY, m_iFX, m_swa[1], m_swa[2], s);
         }
     }
 }

@@ -86,6 +86,7 @@ internal class GameWindow : System.Windows.Forms.Form
         {
             m_buf?.Dispose();
             m_buf = new SD.Bitmap(ClientSize.Width, ClientSize.Height);
+            m_mc.m_tug.m_g = new Graphics(SD.Graphics.FromImage(m_buf));
             m_mc.renewBlockSize(0);
             m_mc.repaint();
         }
@@ -106,11 +107,8 @@ internal class GameWindow : System.Windows.Forms.Form
         {
             return;
         }
-        using (var a = SD.Graphics.FromImage(m_buf))
-        {
-            m_mc.layoutWnd();
-            m_mc.paint(new Graphics(a));
-        }
+        m_mc.layoutWnd();
+        m_mc.paint(m_mc.m_tug.m_g);
         e.Graphics.DrawImageUnscaled(m_buf, 0, 0);
     }
 

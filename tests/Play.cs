@@ -11,6 +11,7 @@ internal static class Play
     {
         DJFont.m_iScr = 0;
         var a = new MainCanvas { m_iWidth = 640, m_iHeight = 480 };
+        a.m_tug.m_g = new Graphics(System.Drawing.Graphics.FromImage(new System.Drawing.Bitmap(640, 480)));
         a.initFont();
         a.renewBlockSize(0);
         a.frame(16);
