@@ -2191,14 +2191,17 @@ internal partial class MainCanvas : Canvas
         int[] n = null;
         int p, r, t, v, w, x, y;
         int[] z = null;
+        m_sqwCost = 0L;
         if (d < 0)
         {
             return;
         }
+        w = d;
         d = TUJLib.getAngle16from360(d);
         b = getVY(d);
         a = getVX(d);
-        // A start on a cell corner snaps diagonal steps to half-steps. A start on a horizontal
+        // A start on a cell corner turns an axis step half a step toward the cursor's side (w, the
+        // angle in degrees). A start on a horizontal
         // edge needs a mostly vertical direction, and vice versa. Directions that cannot leave the
         // start point return early.
         if (m_iFY % 100 == 0 && m_iFX % 100 == 0)
@@ -2207,7 +2210,7 @@ internal partial class MainCanvas : Canvas
             {
                 if (a == 0)
                 {
-                    if (d > 90 && d < 270)
+                    if (w > 90 && w < 270)
                     {
                         a = -1;
                     }
@@ -2216,7 +2219,7 @@ internal partial class MainCanvas : Canvas
                         a = 1;
                     }
                 }
-                else if (d < 180)
+                else if (w < 180)
                 {
                     b = 1;
                 }
@@ -2252,7 +2255,6 @@ internal partial class MainCanvas : Canvas
         // Each step is half a component unit: 2 becomes 100 rail units (one cell), 1 becomes 50.
         b = b * 100 / 2;
         a = a * 100 / 2;
-        m_sqwCost = 0L;
         i = 0;
         h = 0;
         f = m_iFY - b;
@@ -2345,18 +2347,18 @@ internal partial class MainCanvas : Canvas
                 break;
             }
             p = getPrice(t, r);
-            // Each step costs the tile price plus 36. Only the land price is actually paid and
-            // booked as an asset, and the tile becomes track (type 4) with no index.
+            // Each step costs the tile price plus 36 (constructRail pays the whole). The land price
+            // is booked as an asset, and the tile becomes track (type 4) with no index.
             m_sqwCost += (p + 36);
             if (s != 0 && l > 0)
             {
                 m_la[3] += p;
-                addFund(-p);
                 setMapTyp(t, r, 4, -1);
             }
         }
-        // g is still -1 when not a single step was taken, so nothing costs anything.
-        if (g == -1)
+        // g is still -1, or the end is the start, when not a single step was taken, so nothing
+        // costs anything.
+        if (g == -1 || i == m_iFY && h == m_iFX)
         {
             m_sqwCost = 0L;
         }

@@ -1,4 +1,11 @@
-// Skeleton: its behaviour comes with the issue that owns Rail.
+using System.Collections.Generic;
+
+/// <summary>
+/// Track segments in rail units (100 per tile). Segment n runs straight from (m_iFY, m_iFX) to
+/// (m_iTY, m_iTX) in equal steps; each step goes from one rail point (on a tile edge) to the next
+/// across one tile, and is 100 long on its longer axis. Rails meet only at their ends, except
+/// where one crosses another at a wide angle (isSetCross): such a crossing splits neither.
+/// </summary>
 internal static partial class Rail
 {
     public static short[] m_iFY = new short[0], m_iFX = new short[0], m_iTY = new short[0], m_iTX = new short[0];
@@ -32,11 +39,159 @@ internal static partial class Rail
         return a;
     }
 
-    public static int[] remove(int my, int mx) => new int[0];
-    public static void division(int y, int x) { }
-    public static int[] searchRailEnd(int y, int x) => null;
-    public static int[] getRailAll(int y, int x) => null;
-    public static int getAngle360(int n) => 0;
-    public static int[] getAllAngle16(int my, int mx) => new int[0];
-    public static byte isSetCross(int y, int x, int d) => 0;
+
+    /// <summary>
+    /// Number of steps of rail n.
+    /// </summary>
+    public static int steps(int n) => System.Math.Max(System.Math.Abs(m_iTY[n] - m_iFY[n]), System.Math.Abs(m_iTX[n] - m_iFX[n])) / 100;
+
+    /// <summary>
+    /// Rail units k/n of the way from f to t (k/n of a rail's steps, or (2k+1)/(2n) for a step's middle).
+    /// </summary>
+    public static short at(short f, short t, int k, int n) => (short)(f + (t - f) * k / n);
+
+    /// <summary>
+    /// 1 when rail point (y, x) is one of the ends of rail n.
+    /// </summary>
+    public static byte isEnd(int n, int y, int x) => (byte)(m_iFY[n] == y && m_iFX[n] == x || m_iTY[n] == y && m_iTX[n] == x ? 1 : 0);
+
+    /// <summary>
+    /// 1 when rail point (y, x) lies on rail n, its ends included.
+    /// </summary>
+    public static byte isOn(int n, int y, int x)
+    {
+        int a = m_iTY[n] - m_iFY[n], b = m_iTX[n] - m_iFX[n], c = y - m_iFY[n], d = x - m_iFX[n];
+        return (byte)(a * d == b * c && a * c + b * d >= 0 && c * c + d * d <= a * a + b * b ? 1 : 0);
+    }
+
+    /// <summary>
+    /// The step of rail n that crosses tile (my, mx), or -1.
+    /// </summary>
+    public static int getStep(int n, int my, int mx)
+    {
+        int a, b = -1, c = steps(n);
+        for (a = 0; a < c && b == -1; a++)
+        {
+            if (at(m_iFY[n], m_iTY[n], a * 2 + 1, c * 2) / 100 == my && at(m_iFX[n], m_iTX[n], a * 2 + 1, c * 2) / 100 == mx)
+            {
+                b = a;
+            }
+        }
+        return b;
+    }
+
+    /// <summary>
+    /// Removes the track on tile (my, mx): each rail crossing it is removed and the parts on
+    /// either side of the tile are added again as new rails. Returns the removed rails.
+    /// </summary>
+    public static int[] remove(int my, int mx)
+    {
+        var a = new List<int>();
+        int b, c, d, f = size();
+        for (b = 0; b < f; b++)
+        {
+            c = isValid(b) != 0 ? getStep(b, my, mx) : -1;
+            if (c != -1)
+            {
+                d = steps(b);
+                if (c > 0)
+                {
+                    add(m_iFY[b], m_iFX[b], at(m_iFY[b], m_iTY[b], c, d), at(m_iFX[b], m_iTX[b], c, d));
+                }
+                if (c < d - 1)
+                {
+                    add(at(m_iFY[b], m_iTY[b], c + 1, d), at(m_iFX[b], m_iTX[b], c + 1, d), m_iTY[b], m_iTX[b]);
+                }
+                m_iFY[b] = -1;
+                a.Add(b);
+            }
+        }
+        return a.ToArray();
+    }
+
+    /// <summary>
+    /// Splits each rail passing through rail point (y, x) in two there: the rail keeps its start
+    /// and ends at (y, x), and a new rail runs from (y, x) to its old end.
+    /// </summary>
+    public static void division(int y, int x)
+    {
+        int a, b = size();
+        for (a = 0; a < b; a++)
+        {
+            if (isValid(a) != 0 && isOn(a, y, x) != 0 && isEnd(a, y, x) == 0)
+            {
+                add((short)y, (short)x, m_iTY[a], m_iTX[a]);
+                m_iTY[a] = (short)y;
+                m_iTX[a] = (short)x;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The rails that end at rail point (y, x), or null.
+    /// </summary>
+    public static int[] searchRailEnd(int y, int x) => search(y, x, 1);
+
+    /// <summary>
+    /// The rails that pass through or end at rail point (y, x), or null.
+    /// </summary>
+    public static int[] getRailAll(int y, int x) => search(y, x, 0);
+
+    public static int[] search(int y, int x, int e)
+    {
+        var a = new List<int>();
+        for (int b = 0; b < size(); b++)
+        {
+            if (isValid(b) != 0 && (e != 0 ? isEnd(b, y, x) : isOn(b, y, x)) != 0)
+            {
+                a.Add(b);
+            }
+        }
+        return a.Count == 0 ? null : a.ToArray();
+    }
+
+    /// <summary>
+    /// Direction of rail n from its start to its end, 0..359 degrees.
+    /// </summary>
+    public static int getAngle360(int n) => TUJLib.getAngle360(m_iTY[n] - m_iFY[n], m_iTX[n] - m_iFX[n]);
+
+    /// <summary>
+    /// The 16-directions (see MainCanvas.getVX) of the track on tile (my, mx), both ways along each rail.
+    /// </summary>
+    public static int[] getAllAngle16(int my, int mx)
+    {
+        var a = new List<int>();
+        for (int b = 0; b < size(); b++)
+        {
+            if (isValid(b) != 0 && getStep(b, my, mx) != -1)
+            {
+                int c = TUJLib.getAngle16from360(getAngle360(b));
+                foreach (int d in new[] { c, (c + 8) % 16 })
+                {
+                    if (!a.Contains(d))
+                    {
+                        a.Add(d);
+                    }
+                }
+            }
+        }
+        return a.ToArray();
+    }
+
+    /// <summary>
+    /// 1 when new track of direction d may cross the track at rail point (y, x): every rail there
+    /// passes through it (none ends there, so no junction either) at 60 degrees or more.
+    /// </summary>
+    public static byte isSetCross(int y, int x, int d)
+    {
+        byte a = 1;
+        foreach (int b in getRailAll(y, x))
+        {
+            if (isEnd(b, y, x) != 0 || TUJLib.diffAngle90(d, getAngle360(b)) < 60)
+            {
+                a = 0;
+            }
+        }
+        return a;
+    }
 }
