@@ -2201,9 +2201,8 @@ internal partial class MainCanvas : Canvas
         b = getVY(d);
         a = getVX(d);
         // A start on a cell corner turns an axis step half a step toward the cursor's side (w, the
-        // angle in degrees). A start on a horizontal
-        // edge needs a mostly vertical direction, and vice versa. Directions that cannot leave the
-        // start point return early.
+        // angle in degrees). A start on a horizontal edge needs a mostly vertical direction, and
+        // vice versa. Directions that cannot leave the start point return early.
         if (m_iFY % 100 == 0 && m_iFX % 100 == 0)
         {
             if (abs(b) + abs(a) == 2)

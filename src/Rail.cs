@@ -39,14 +39,14 @@ internal static partial class Rail
         return a;
     }
 
-
     /// <summary>
     /// Number of steps of rail n.
     /// </summary>
     public static int steps(int n) => System.Math.Max(System.Math.Abs(m_iTY[n] - m_iFY[n]), System.Math.Abs(m_iTX[n] - m_iFX[n])) / 100;
 
     /// <summary>
-    /// Rail units k/n of the way from f to t (k/n of a rail's steps, or (2k+1)/(2n) for a step's middle).
+    /// The coordinate k/n of the way from f to t: point k of a rail of n steps, or, with 2k+1 and
+    /// 2n, the middle of its step k.
     /// </summary>
     public static short at(short f, short t, int k, int n) => (short)(f + (t - f) * k / n);
 
