@@ -69,11 +69,12 @@ internal partial class MainCanvas
         TUWnd.m_iaW[m_iWndBG] = a;
         TUWnd.m_iaH[m_iWndBG] = b;
         placeWnd(m_iWndTitleBG, -1, b / 5);
-        foreach (int w in new[] { m_iWndTitleMenu, m_iWndTitleHajime, m_iWndTitleSonotaA, m_iWndTitleSonotaB, m_iWndRank, m_iWndEntryMain, m_iWndRankResultMain })
+        foreach (int w in new[] { m_iWndTitleMenu, m_iWndTitleHajime, m_iWndTitleSonotaA, m_iWndTitleSonotaB, m_iWndEntryMain, m_iWndRankResultMain })
         {
             placeWnd(w, -1, b * 2 / 5);
         }
         placeWnd(m_iWndTitleLogin, -1, b / 3);
+        placeWnd(m_iWndRank, -1, b / 2 + m_fontM.getHeight() * 3 - TUWnd.getHeight(m_iWndRank));
         placeWnd(m_iWndEntryCmd, -1, TUWnd.m_iaY[m_iWndEntryMain] + TUWnd.getHeight(m_iWndEntryMain) + c);
         placeWnd(m_iWndRankResultCmd, -1, TUWnd.m_iaY[m_iWndRankResultMain] + TUWnd.getHeight(m_iWndRankResultMain) + c);
         placeWnd(m_iWndMsg, -1, b / 2);
