@@ -109,6 +109,11 @@ internal partial class MainCanvas
         {
             setTitle(4, m_iWndTitleSonotaA);
         }
+        if (m_iState != 5)
+        {
+            m_iLoginY = 1;
+            selectLogin();
+        }
     }
 
     /// <summary>

@@ -73,7 +73,7 @@ internal partial class MainCanvas
         {
             placeWnd(w, -1, b * 2 / 5);
         }
-        placeWnd(m_iWndTitleLogin, -1, b / 3);
+        placeWnd(m_iWndTitleLogin, -1, b * 3 / 5 - TUWnd.getHeight(m_iWndTitleLogin));
         placeWnd(m_iWndRank, -1, b / 2 + m_fontM.getHeight() * 3 - TUWnd.getHeight(m_iWndRank));
         placeWnd(m_iWndEntryCmd, -1, TUWnd.m_iaY[m_iWndEntryMain] + TUWnd.getHeight(m_iWndEntryMain) + c);
         placeWnd(m_iWndRankResultCmd, -1, TUWnd.m_iaY[m_iWndRankResultMain] + TUWnd.getHeight(m_iWndRankResultMain) + c);

@@ -70,6 +70,7 @@ internal class GameWindow : System.Windows.Forms.Form
         a.Controls.Add(c);
         a.AcceptButton = c;
         a.ShowDialog(this);
+        Focus();
         sbyte[] d = new J_String(b.Text + "\0").getBytes();
         fixed (sbyte* f = d)
         {

@@ -80,6 +80,13 @@ public class OnlineTests
         Assert.StartsWith("Your score 987,654,321 is number 1", text(a.m_iWndRankResultMain, 0));
         Play.key(a, 4);
         Assert.Equal(2, a.m_iState);
+        Play.key(a, 4);
+        Play.key(a, 4);
+        a.m_la[0] = 165542400000L;
+        a.frame(16);
+        Assert.Equal("Press select", text(a.m_iWndRank, 6));
+        Play.key(a, 4);
+        Assert.Equal(2, a.m_iState);
     }
 
     [Fact]
