@@ -1152,8 +1152,6 @@ internal partial class MainCanvas : Canvas
                     repaint();
                 }
             }
-            m_swa[1] = (short)(m_swa[3] / 100);
-            m_swa[2] = (short)(m_swa[4] / 100);
         }
         else
         {
@@ -1222,9 +1220,11 @@ internal partial class MainCanvas : Canvas
                 i = m_sdwa[13];
             }
             m_sdwa[13] = i;
-            m_swa[3] = (short)(m_sdwa[12] / 20 / 100);
-            m_swa[4] = (short)(m_sdwa[13] / 20 / 100);
+            m_swa[3] = (short)(m_sdwa[12] / 20 / 100 * 100);
+            m_swa[4] = (short)(m_sdwa[13] / 20 / 100 * 100);
         }
+        m_swa[1] = (short)(m_swa[3] / 100);
+        m_swa[2] = (short)(m_swa[4] / 100);
         if (m_iMouseL > 1 && m_bCursorMap != 0)
         {
             h = m_iMouseLRCY + (m_iMouseY - m_iMouseLY) * 100 / m_iBlockSize;

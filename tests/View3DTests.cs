@@ -24,4 +24,19 @@ public class View3DTests
         Play.key(a, 8);
         Assert.Equal(0, a.m_sba[6]);
     }
+
+    [Fact]
+    public void RailCursorIn3DLandsOnTheTileCornerInRailUnits()
+    {
+        var a = Play.newGame();
+        Play.key(a, 8);
+        Play.key(a, 10);
+        Play.key(a, 4);
+        a.m_iKeypad = MainCanvas.m_iaKA[0];
+        a.frame(1000);
+        a.m_iKeypad = 0;
+        Assert.Equal(a.m_sdwa[12] / 2000, a.m_swa[1]);
+        Assert.Equal(a.m_swa[1] * 100, a.m_swa[3]);
+        Assert.Equal(a.m_swa[2] * 100, a.m_swa[4]);
+    }
 }
