@@ -169,30 +169,9 @@ internal struct HBITMAP__
 
 internal static class TUJLib
 {
-    public static int[] arrayresize(int[] a, int n)
+    public static T[] arrayresize<T>(T[] a, int n)
     {
-        int[] b = new int[n];
-        Array.Copy(a, b, System.Math.Min(n, a.Length));
-        return b;
-    }
-
-    public static short[] arrayresize(short[] a, int n)
-    {
-        short[] b = new short[n];
-        Array.Copy(a, b, System.Math.Min(n, a.Length));
-        return b;
-    }
-
-    public static sbyte[] arrayresize(sbyte[] a, int n)
-    {
-        sbyte[] b = new sbyte[n];
-        Array.Copy(a, b, System.Math.Min(n, a.Length));
-        return b;
-    }
-
-    public static long[] arrayresize(long[] a, int n)
-    {
-        long[] b = new long[n];
+        T[] b = new T[n];
         Array.Copy(a, b, System.Math.Min(n, a.Length));
         return b;
     }
