@@ -115,4 +115,10 @@ internal static class Bunki
         }
         return a;
     }
+
+    /// <summary>
+    /// 1 when junction n sends trains to its branch in timetable slot s (0..143, getDiaTime), 0
+    /// when to the main line.
+    /// </summary>
+    public static byte isBranchTime(int n, int s) => (byte)(m_sbaDia[n * 18 + s / 8] >> s % 8 & 1);
 }

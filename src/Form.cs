@@ -64,4 +64,10 @@ internal static class Form
         }
         return a;
     }
+
+    /// <summary>
+    /// 1 when trains stop at platform n in timetable slot s (0..143, getDiaTime): m_DD is 0 for a
+    /// stop, 1 for passing.
+    /// </summary>
+    public static byte isStop(int n, int s) => (byte)(m_DD[n * 144 + s] == 0 ? 1 : 0);
 }

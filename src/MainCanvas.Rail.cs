@@ -17,11 +17,16 @@ internal partial class MainCanvas
     /// Build: select picks the start point, then each select asks yes/no for the plan to the
     /// cursor (its price shows as the cursor moves); yes builds and goes on from the new end.
     /// Cancel drops the start point, then ends. Remove: select on a track tile removes it.
+    /// Junction timetable: select on the tile of a junction's branch opens its timetable.
     /// </summary>
     public void frameRail(int ms)
     {
         int a;
-        if (m_iCmdNow != 1)
+        if (m_bPointDia != 0)
+        {
+            frameDia(m_iWndPointCmd);
+        }
+        else if (m_iCmdNow != 1)
         {
             a = checkCursorKeyM(ms);
             if (a == 1 && m_iCmdNow == 2)
@@ -35,6 +40,14 @@ internal partial class MainCanvas
                     putMsg(new J_String("No track here"), 1500);
                 }
                 repaint();
+            }
+            else if (a == 1 && searchPointIndexM() == -1)
+            {
+                putMsg(new J_String("No junction branch on this tile"), 2000);
+            }
+            else if (a == 1)
+            {
+                openDia(m_iWndPointCmd, "Junction timetable: bar = branch");
             }
             else if (a == -1)
             {

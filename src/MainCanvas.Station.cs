@@ -17,13 +17,15 @@ internal partial class MainCanvas
             }
             return;
         }
-        a = checkCursorKeyM(ms);
-        if (a == -1 || m_iCmdNow == 16)
+        if (m_bFormDia != 0)
         {
-            if (a == -1)
-            {
-                endCmd();
-            }
+            frameDia(m_iWndFormCmd);
+            return;
+        }
+        a = checkCursorKeyM(ms);
+        if (a == -1)
+        {
+            endCmd();
             return;
         }
         if (a != 1)
@@ -71,6 +73,16 @@ internal partial class MainCanvas
                 else
                 {
                     removeStBuild();
+                }
+                break;
+            case 16:
+                if (searchFormIndex() == -1)
+                {
+                    d = "No platform here";
+                }
+                else
+                {
+                    openDia(m_iWndFormCmd, "Platform timetable: bar = pass");
                 }
                 break;
             default:

@@ -97,9 +97,9 @@ internal partial class MainCanvas
         placeWnd(m_iWndTrainCmd, TUWnd.getWidth(m_iWndTrainList), c * (m_iTrainC + 1));
         placeWnd(m_iWndTrainState, a - TUWnd.getWidth(m_iWndTrainState), c);
         placeWnd(m_iWndTrainStateB, a - TUWnd.getWidth(m_iWndTrainStateB), c + TUWnd.getHeight(m_iWndTrainState));
-        foreach (int[] w in new[] { new[] { m_iWndStationName, m_iWndStationState, m_iWndStationCmd }, new[] { m_iWndStationNameS, m_iWndStationState, m_iWndFormCmd } })
+        foreach (int[] w in new[] { m_bFormDia == 0 ? new[] { m_iWndStationName, m_iWndStationState, m_iWndStationCmd } : new[] { m_iWndStationNameS, m_iWndStationState, m_iWndFormCmd } })
         {
-            d = c;
+            d = c + m_bFormDia * (getFontSize() + m_iDiaSizeY * 24);
             foreach (int v in w)
             {
                 placeWnd(v, a - TUWnd.getWidth(v), d);
@@ -107,8 +107,10 @@ internal partial class MainCanvas
             }
         }
         placeWnd(m_iWndDiaM, 0, c);
-        placeWnd(m_iWndPointCmd, a - TUWnd.getWidth(m_iWndPointCmd), c);
+        TUWnd.m_iaW[m_iWndDiaM] = m_iDiaSizeX * 78;
+        TUWnd.m_iaH[m_iWndDiaM] = getFontSize() + m_iDiaSizeY * 24;
         placeWnd(m_iWndDiaTime, 0, c + getFontSize() + m_iDiaSizeY * 24);
+        placeWnd(m_iWndPointCmd, a - TUWnd.getWidth(m_iWndPointCmd), TUWnd.m_iaY[m_iWndDiaTime]);
     }
 
     /// <summary>

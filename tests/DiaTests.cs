@@ -1,0 +1,66 @@
+using Xunit;
+
+public class DiaTests
+{
+    /// <summary>
+    /// A paused new game at slot s of the day.
+    /// </summary>
+    static MainCanvas game(int s)
+    {
+        var a = Play.newGame();
+        a.m_sba[2] = 1;
+        a.m_la[0] += s * 600000L - a.m_la[0] % 86400000L;
+        return a;
+    }
+
+    /// <summary>
+    /// With the cursor on (y, x), picks row r of menu digit m, selects the tile, then presses k.
+    /// </summary>
+    static void open(MainCanvas a, int y, int x, int m, int r, params int[] k)
+    {
+        a.m_swa[1] = (short)y;
+        a.m_swa[2] = (short)x;
+        Play.key(a, 9 + m);
+        for (; r > 0; r--)
+            Play.key(a, 1);
+        Play.key(a, 4);
+        Play.key(a, 4);
+        keys(a, k);
+    }
+
+    static void keys(MainCanvas a, params int[] k)
+    {
+        foreach (int b in k)
+            Play.key(a, b);
+    }
+
+    [Fact]
+    public void JunctionMorningToTheBranch()
+    {
+        var a = game(36);
+        int n = Bunki.add(10250, 10050, 45);
+        // Step: 1 hour, Branch at 6:00, three hours right, Branch; Main line 7:00 .. 8:00.
+        open(a, Bunki.m_my[n], Bunki.m_mx[n], 1, 2, 1, 1, 4, 0, 0, 4, 3, 3, 3, 4, 2, 2, 1, 4, 3, 4);
+        Assert.Equal(1, a.m_bPointDia);
+        sbyte[] b = a.toASBFromABit(Bunki.m_sbaDia, n * 18, 18);
+        for (int s = 0; s < 144; s++)
+            Assert.Equal(s >= 36 && s <= 54 && (s < 42 || s > 48) ? 1 : 0, b[s]);
+        keys(a, 1, 1, 4);
+        Assert.Equal(0, a.m_bPointDia + a.m_iCmdNow);
+    }
+
+    [Fact]
+    public void PlatformPassWrapsPastMidnightAndCancelCloses()
+    {
+        var a = game(141);
+        int n = Form.add(0, 0, 0, 101, 104);
+        // Pass from 23:30 four slots right, to 0:10; then Stop on 23:40 alone.
+        open(a, 101, 104, 2, 5, 1, 4, 3, 3, 3, 3, 4);
+        Assert.Equal(1, a.m_iDiaPos);
+        keys(a, 0, 2, 2, 2, 4, 4);
+        for (int s = 0; s < 144; s++)
+            Assert.Equal(s == 141 || s == 143 || s < 2 ? 1 : 0, Form.m_DD[n * 144 + s]);
+        Play.key(a, 5);
+        Assert.Equal(0, a.m_bFormDia + a.m_iCmdNow);
+    }
+}
