@@ -70,13 +70,23 @@ internal partial class MainCanvas
 
     /// <summary>
     /// Draws the 144 slots d[i..i+143] on the grid of putDiaGraduation (0:00 to 12:00 above,
-    /// 12:00 to 24:00 below): set slots as green bars, the open range m_iDiaPF..m_iDiaPos as a
-    /// yellow bar under the grid, the cursor slot framed in red, the hours every two hours, and
+    /// 12:00 to 24:00 below): the open range m_iDiaPF..m_iDiaPos as a yellow bar, set slots as
+    /// green bars over its lower part, the cursor slot framed in red, the hours every two hours, and
     /// the time of the cursor (and of the range start) in m_iWndDiaTime.
     /// </summary>
     public void putDiaData(sbyte[] d, int i)
     {
         int a, b, c = TUWnd.m_iaX[m_iWndDiaM] + m_iDiaSizeX * 3, y = TUWnd.m_iaY[m_iWndDiaM] + getFontSize() + m_iDiaSizeY, p = m_iDiaPos % 144;
+        m_tug.setColor(0xE0C000);
+        if (m_iDiaPF != -1)
+        {
+            b = m_iDiaPos < m_iDiaPF ? m_iDiaPos + 144 : m_iDiaPos;
+            putDiaData_plan(y, c, m_iDiaPF, System.Math.Min(b, 143));
+            if (b > 143)
+            {
+                putDiaData_plan(y, c, 0, b - 144);
+            }
+        }
         m_tug.setColor(0x40C040);
         for (a = 0; a < 144; a = b + 1)
         {
@@ -85,17 +95,7 @@ internal partial class MainCanvas
             }
             if (d[i + a] != 0)
             {
-                putDiaData_plan(y + m_iDiaSizeY / 2, c, a, b);
-            }
-        }
-        m_tug.setColor(0xE0C000);
-        if (m_iDiaPF != -1)
-        {
-            b = m_iDiaPos < m_iDiaPF ? m_iDiaPos + 144 : m_iDiaPos;
-            putDiaData_plan(y + m_iDiaSizeY * 4, c, m_iDiaPF, System.Math.Min(b, 143));
-            if (b > 143)
-            {
-                putDiaData_plan(y + m_iDiaSizeY * 4, c, 0, b - 144);
+                putDiaData_plan(y + m_iDiaSizeY, c, a, b);
             }
         }
         m_tug.setColor(0xFF4040);
@@ -109,7 +109,7 @@ internal partial class MainCanvas
         {
             for (b = 0; b < 2; b++)
             {
-                m_tug.m_g.drawString(new J_String((a + b * 12).ToString()), c + a * 6 * m_iDiaSizeX - m_iDiaSizeX, y + m_iDiaSizeY * (b * 10 + 7));
+                m_tug.m_g.drawString(new J_String((a + b * 12).ToString()), c + a * 6 * m_iDiaSizeX - m_iDiaSizeX, y + m_iDiaSizeY * (b * 10 + 4) + 2);
             }
         }
         m_tug.setFont(getDJFont());
