@@ -111,7 +111,7 @@ internal static partial class Rail
 
     /// <summary>
     /// Splits each rail passing through rail point (y, x) in two there: the rail keeps its start
-    /// and ends at (y, x), and a new rail runs from (y, x) to its old end.
+    /// and ends at (y, x), and a new rail runs from (y, x) to its old end, taking the trains there.
     /// </summary>
     public static void division(int y, int x)
     {
@@ -123,6 +123,7 @@ internal static partial class Rail
                 add((short)y, (short)x, m_iTY[a], m_iTX[a]);
                 m_iTY[a] = (short)y;
                 m_iTX[a] = (short)x;
+                Train.division(a, size() - 1);
             }
         }
     }
