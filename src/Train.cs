@@ -340,13 +340,14 @@ internal static class Train
     }
 
     /// <summary>
-    /// Sets the rail points and tiles of train n's head and of its tail, LEN behind on its rail.
+    /// Sets the rail points and tiles of train n's head and tail: LEN long on its rail, the tail LEN
+    /// behind the train's place or at the rail's end, the head ahead of the tail.
     /// </summary>
     static void setPos(int n)
     {
         int a = m_aRN[n * 2], b, c = n * 2;
-        long l = length(a), p = m_aRP[c], q = LEN * Rail.U_PER_R;
-        long[] d = { p, m_aRN[c + 1] == 0 ? System.Math.Max(0, p - q) : System.Math.Min(l, p + q) };
+        long l = length(a), g = 1 - 2 * m_aRN[c + 1], q = LEN * Rail.U_PER_R, t = System.Math.Min(l, System.Math.Max(0, m_aRP[c] - g * q));
+        long[] d = { System.Math.Min(l, System.Math.Max(0, t + g * q)), t };
         for (b = 0; b < 2; b++)
         {
             m_aRY[c + b] = (int)(Rail.m_iFY[a] + (Rail.m_iTY[a] - Rail.m_iFY[a]) * d[b] / l);

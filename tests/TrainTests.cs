@@ -83,13 +83,14 @@ public class TrainTests
         a.buyTrain();
         Train.place(0, 101, 127, 0);
         long t = a.m_la[0];
-        while (Train.m_SP[0] >= 0)
+        for (int i = 0; i < 999 && Train.m_SP[0] >= 0; i++)
             a.nextFrame(10000);
         Assert.InRange(a.m_la[0] - t, 1680000, 1800000);
+        Assert.NotEqual(0, a.m_la[0] % 10000);
         Assert.Equal(new[] { 1, -Train.DWELL }, new[] { Train.m_aRN[1], Train.m_SP[0] });
         Assert.Equal(Form.m_rp[1], Train.m_aRP[0]);
         int s = 0;
-        while (Train.m_SP[0] < 0)
+        for (int i = 0; i < 99 && Train.m_SP[0] < 0; i++)
             s += a.nextFrame(10000);
         Assert.Equal(Train.DWELL, s);
         Assert.Equal(0, Train.m_SP[0]);
