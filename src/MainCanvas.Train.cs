@@ -151,6 +151,7 @@ internal partial class MainCanvas
     /// </summary>
     public int advanceTrain(int ms)
     {
+        Train.m_iDiaTime = getDiaTime();
         int[] a = advanceTrain_nextCount(ms);
         int b, c, d, f;
         for (b = 1; b < a.Length; b++)

@@ -300,16 +300,20 @@ internal static class Train
     }
 
     /// <summary>
-    /// Whether train n stops at platform f. The platform timetable (Form.m_DD) is to choose stop or
-    /// pass; until then every train stops.
+    /// The timetable slot (getDiaTime) that trains run in now, set before they advance.
     /// </summary>
-    static byte isStop(int n, int f) => 1;
+    public static int m_iDiaTime;
 
     /// <summary>
-    /// Whether trains take the branch at junction j. The junction timetable (Bunki.m_sbaDia) is to
-    /// choose; until then they keep to the main line.
+    /// Whether train n stops at platform f: the platform timetable (Form.m_DD) of the slot.
     /// </summary>
-    static byte takeBranch(int j) => 0;
+    static byte isStop(int n, int f) => Form.isStop(f, m_iDiaTime);
+
+    /// <summary>
+    /// Whether trains take the branch at junction j: the junction timetable (Bunki.m_sbaDia) of
+    /// the slot.
+    /// </summary>
+    static byte takeBranch(int j) => Bunki.isBranchTime(j, m_iDiaTime);
 
     /// <summary>
     /// The rail a train on rail r heading d (0 to T, 1 to F) runs onto at the end ahead, as rail * 2

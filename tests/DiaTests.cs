@@ -63,4 +63,35 @@ public class DiaTests
         Play.key(a, 5);
         Assert.Equal(0, a.m_bFormDia + a.m_iCmdNow);
     }
+
+    [Fact]
+    public void TrainsPassPlatformsAndTakeTheBranchInTheirSlots()
+    {
+        var a = TrainTests.line();
+        a.m_sba[2] = 0;
+        a.addPoint(10150, 12000, 45, 1);
+        int b = Rail.add(10150, 12000, 11150, 13000), c = 0, d;
+        for (d = 0; d < 144; d++)
+        {
+            Form.m_DD[144 + d] = 1;
+        }
+        a.buyTrain();
+        Train.place(0, 101, 110, 0);
+        for (d = 0; d < 3000 && Train.m_SP[0] >= 0; d++)
+        {
+            a.nextFrame(10000);
+        }
+        Assert.Equal(0, Train.m_NF[0]);
+        for (d = 0; d < 144; d++)
+        {
+            a.setABit(Bunki.m_sbaDia, d, 1);
+        }
+        Train.place(0, 101, 110, 0);
+        for (d = 0; d < 300; d++)
+        {
+            a.nextFrame(10000);
+            c |= Train.m_aRN[0] == b ? 1 : 0;
+        }
+        Assert.Equal(1, c);
+    }
 }

@@ -6,7 +6,7 @@ public class TrainTests
     /// Paused game: track on row 101 from x 100 to 130 (dead ends), stations at x 103 and 125 with
     /// platforms on the track, houses by the first and offices by the second.
     /// </summary>
-    static MainCanvas line()
+    internal static MainCanvas line()
     {
         var a = Play.newGame();
         a.m_sba[2] = 1;
