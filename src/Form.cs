@@ -70,4 +70,20 @@ internal static class Form
     /// stop, 1 for passing.
     /// </summary>
     public static byte isStop(int n, int s) => (byte)(m_DD[n * 144 + s] == 0 ? 1 : 0);
+
+    /// <summary>
+    /// Moves the platforms on rail r from position u (in U) on to rail s, u nearer its start:
+    /// the part of a rail that Rail.division or Rail.remove puts on a new rail.
+    /// </summary>
+    public static void moveRail(int r, long u, int s)
+    {
+        for (int a = 0; a < size(); a++)
+        {
+            if (isValid(a) != 0 && m_rail[a] == r && m_rp[a] >= u)
+            {
+                m_rail[a] = (short)s;
+                m_rp[a] -= u;
+            }
+        }
+    }
 }

@@ -82,7 +82,8 @@ internal static partial class Rail
 
     /// <summary>
     /// Removes the track on tile (my, mx): each rail crossing it is removed and the parts on
-    /// either side of the tile are added again as new rails. Returns the removed rails.
+    /// either side of the tile are added again as new rails, with their platforms. Returns the
+    /// removed rails.
     /// </summary>
     public static int[] remove(int my, int mx)
     {
@@ -94,13 +95,13 @@ internal static partial class Rail
             if (c != -1)
             {
                 d = steps(b);
-                if (c > 0)
-                {
-                    add(m_iFY[b], m_iFX[b], at(m_iFY[b], m_iTY[b], c, d), at(m_iFX[b], m_iTX[b], c, d));
-                }
                 if (c < d - 1)
                 {
-                    add(at(m_iFY[b], m_iTY[b], c + 1, d), at(m_iFX[b], m_iTX[b], c + 1, d), m_iTY[b], m_iTX[b]);
+                    Form.moveRail(b, Train.length(b) * (c + 1) / d, add(at(m_iFY[b], m_iTY[b], c + 1, d), at(m_iFX[b], m_iTX[b], c + 1, d), m_iTY[b], m_iTX[b]));
+                }
+                if (c > 0)
+                {
+                    Form.moveRail(b, 0, add(m_iFY[b], m_iFX[b], at(m_iFY[b], m_iTY[b], c, d), at(m_iFX[b], m_iTX[b], c, d)));
                 }
                 m_iFY[b] = -1;
                 a.Add(b);
@@ -111,7 +112,8 @@ internal static partial class Rail
 
     /// <summary>
     /// Splits each rail passing through rail point (y, x) in two there: the rail keeps its start
-    /// and ends at (y, x), and a new rail runs from (y, x) to its old end, taking the trains there.
+    /// and ends at (y, x), and a new rail runs from (y, x) to its old end, taking the trains and
+    /// platforms there.
     /// </summary>
     public static void division(int y, int x)
     {
@@ -124,6 +126,7 @@ internal static partial class Rail
                 m_iTY[a] = (short)y;
                 m_iTX[a] = (short)x;
                 Train.division(a, size() - 1);
+                Form.moveRail(a, Train.length(a), size() - 1);
             }
         }
     }

@@ -101,4 +101,18 @@ public class TrainTests
         a.removeRail();
         Assert.Equal(-1, Train.m_aRN[0]);
     }
+
+    [Fact]
+    public void PlatformsKeepTheirPlaceWhenTheirRailIsSplitOrCut()
+    {
+        var a = line();
+        int[] b = Rail.getFormRYX(0), c = Rail.getFormRYX(1);
+        a.addPoint(10150, 12000, 0, 1);
+        a.m_swa[1] = 101;
+        a.m_swa[2] = 110;
+        a.removeRail();
+        Assert.Equal(b, Rail.getFormRYX(0));
+        Assert.Equal(c, Rail.getFormRYX(1));
+        Assert.Equal(2, Rail.isValid(Form.m_rail[0]) + Rail.isValid(Form.m_rail[1]));
+    }
 }
