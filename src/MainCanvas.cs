@@ -1566,7 +1566,6 @@ internal partial class MainCanvas : Canvas
                 }
                 else
                 {
-                    TUWnd.swapTextColor(iWnd, m_iYesNoY + 2);
                     if (TUWnd2.m_ia2Pos[m_iWndYesNo] != 0)
                     {
                         a = 0;
@@ -1574,6 +1573,7 @@ internal partial class MainCanvas : Canvas
                     }
                     else
                     {
+                        TUWnd.swapTextColor(iWnd, m_iYesNoY + 2);
                         TUWnd.setTextFC(m_iWndYesNo, 1 - TUWnd2.m_ia2Pos[m_iWndYesNo], 16777215);
                         m_iYesNoY = 0;
                     }

@@ -115,4 +115,15 @@ public class TrainTests
         Assert.Equal(c, Rail.getFormRYX(1));
         Assert.Equal(2, Rail.isValid(Form.m_rail[0]) + Rail.isValid(Form.m_rail[1]));
     }
+
+    [Fact]
+    public void SelectOnATypeRowWithNoChosenKeepsTheDialogAsItIs()
+    {
+        var a = line();
+        keys(a, 12, 4, 4, 3, 0, 0, 4);
+        Assert.Equal(new[] { 1, -2 }, new[] { a.m_bBuyTrain, a.m_iYesNoY });
+        Assert.NotEqual(TUW_Text.m_iaBC[TUWnd.getText(a.m_iWndBuyTrain, 1)], TUW_Text.m_iaBC[TUWnd.getText(a.m_iWndBuyTrain, 0)]);
+        keys(a, 1, 1, 2, 4);
+        Assert.Equal(1, Train.size());
+    }
 }
