@@ -18,12 +18,7 @@ public class DiaTests
     /// </summary>
     static void open(MainCanvas a, int y, int x, int m, int r, params int[] k)
     {
-        a.m_swa[1] = (short)y;
-        a.m_swa[2] = (short)x;
-        Play.key(a, 9 + m);
-        for (; r > 0; r--)
-            Play.key(a, 1);
-        Play.key(a, 4);
+        Play.cmd(a, m, r, y, x);
         Play.key(a, 4);
         keys(a, k);
     }

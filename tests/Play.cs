@@ -47,4 +47,19 @@ internal static class Play
         key(a, 4);
         return a;
     }
+
+    /// <summary>
+    /// Starts command row r of menu digit m with the cursor on tile (y, x).
+    /// </summary>
+    public static void cmd(MainCanvas a, int m, int r, int y, int x)
+    {
+        a.m_swa[1] = (short)y;
+        a.m_swa[2] = (short)x;
+        key(a, 9 + m);
+        for (; r > 0; r--)
+        {
+            key(a, 1);
+        }
+        key(a, 4);
+    }
 }

@@ -2,21 +2,6 @@ using Xunit;
 
 public class StationTests
 {
-    /// <summary>
-    /// Starts command row r of menu digit m with the cursor on tile (y, x).
-    /// </summary>
-    static void cmd(MainCanvas a, int m, int r, int y, int x)
-    {
-        a.m_swa[1] = (short)y;
-        a.m_swa[2] = (short)x;
-        Play.key(a, 9 + m);
-        for (; r > 0; r--)
-        {
-            Play.key(a, 1);
-        }
-        Play.key(a, 4);
-    }
-
     static MainCanvas game()
     {
         var a = Play.newGame();
@@ -42,31 +27,31 @@ public class StationTests
     {
         var a = game();
         long f = a.m_la[1];
-        cmd(a, 2, 0, 102, 104);
+        Play.cmd(a, 2, 0, 102, 104);
         Play.key(a, 4);
         Assert.Equal(8, a.getMapTyp(102, 104));
         Assert.Equal(f - 15000 - a.getLandValue(102, 104), a.m_la[1]);
         Play.key(a, 5);
-        cmd(a, 2, 1, 101, 104);
+        Play.cmd(a, 2, 1, 101, 104);
         Play.key(a, 4);
         int p = Form.searchIndex(101, 104);
         Assert.Equal(Station.searchIndex(102, 104), Form.m_st[p]);
         Assert.Equal(p, a.m_sdwaMapIdx[101 * 256 + 104]);
         Assert.Equal(new[] { 10150, 10450 }, Rail.getFormRYX(p));
         Play.key(a, 5);
-        cmd(a, 2, 4, 101, 104);
+        Play.cmd(a, 2, 4, 101, 104);
         Play.key(a, 4);
         Assert.Equal(1, a.m_bStation);
         a.putStationState(a.m_iWndStationName);
         Assert.Equal("Station 1", TUW_Text.m_sa[TUWnd.getText(a.m_iWndStationName, 0)].m_s);
         Play.key(a, 4);
         Play.key(a, 5);
-        cmd(a, 2, 2, 101, 104);
+        Play.cmd(a, 2, 2, 101, 104);
         Play.key(a, 4);
         Assert.Equal(-1, Form.searchIndex(101, 104));
         Assert.Equal(-1, a.m_sdwaMapIdx[101 * 256 + 104]);
         Play.key(a, 5);
-        cmd(a, 2, 3, 102, 104);
+        Play.cmd(a, 2, 3, 102, 104);
         Play.key(a, 4);
         Assert.Equal(0, a.getMapTyp(102, 104));
         Assert.Equal(-1, Station.m_Y[0]);
@@ -82,7 +67,7 @@ public class StationTests
         Assert.Equal(-1, Station.addStBuild(103, 104));
         Assert.Equal(-1, Rail.addForm(101, 106));
         long f = a.m_la[1];
-        cmd(a, 2, 1, 104, 105);
+        Play.cmd(a, 2, 1, 104, 105);
         Play.key(a, 4);
         Assert.Equal(f, a.m_la[1]);
         Assert.Equal(-1, Form.searchIndex(104, 105));
@@ -92,7 +77,7 @@ public class StationTests
         Station.removeStBuild(102, 104);
         Assert.Equal(103, Station.m_Y[StBuild.m_st[c]]);
         a.setMapTyp(103, 104, 8, c);
-        cmd(a, 2, 3, 103, 104);
+        Play.cmd(a, 2, 3, 103, 104);
         Play.key(a, 4);
         Assert.Equal(8, a.getMapTyp(103, 104));
         Assert.Equal(1, Form.isValid(p));
@@ -106,7 +91,7 @@ public class StationTests
     {
         var a = game();
         long f = a.m_la[1], b, c;
-        cmd(a, 4, 0, 105, 100);
+        Play.cmd(a, 4, 0, 105, 100);
         Play.key(a, 4);
         Play.key(a, 3);
         Play.key(a, 3);
@@ -119,7 +104,7 @@ public class StationTests
         Assert.Equal(f - b, a.m_la[1]);
         Assert.Equal(0, a.getMapTyp(106, 102));
         Play.key(a, 5);
-        cmd(a, 4, 1, 106, 100);
+        Play.cmd(a, 4, 1, 106, 100);
         Play.key(a, 4);
         Play.key(a, 3);
         c = a.m_sqwCost;
