@@ -3,7 +3,7 @@ using System.IO;
 
 /// <summary>
 /// Calendar of the phone runtime over UTC milliseconds. get(4) year, get(5) month 1..12,
-/// get(6) day of month, get(7) day of week 0..6 (Sunday 0), get(8) hour, get(9) minute.
+/// get(6) day of month, get(7) day of week 0..6 (Sunday 0).
 /// </summary>
 internal class Calendar
 {
