@@ -27,9 +27,7 @@ internal class Calendar
             case 4: a = m_dt.Year; break;
             case 5: a = m_dt.Month; break;
             case 6: a = m_dt.Day; break;
-            case 7: a = (int)m_dt.DayOfWeek; break;
-            case 8: a = m_dt.Hour; break;
-            default: a = m_dt.Minute; break;
+            default: a = (int)m_dt.DayOfWeek; break;
         }
         return a;
     }
