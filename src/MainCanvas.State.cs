@@ -160,12 +160,9 @@ internal partial class MainCanvas
     {
         m_iState = 11;
         m_bCmd = 0;
-        m_iCmdNow = 0;
-        m_iFY = -1;
-        m_iArrow = -1;
+        endCmd();
         m_iTrainIdx = -1;
         m_bTrainLock = 0;
-        m_bYesNo = 0;
         m_iNextCount = 0;
         m_lSaveDT = m_la[0];
         setBeforeDate();
