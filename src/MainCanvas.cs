@@ -815,6 +815,11 @@ internal partial class MainCanvas : Canvas
         Train.m_IncomeD[a] = 0L;
         Train.m_IncomeM[a] = 0L;
         Train.m_IncomeY[a] = 0L;
+        Train.m_SP[a] = 0;
+        Train.m_NF[a] = -1;
+        System.Array.Clear(Train.m_aPaH, a * 16, 16);
+        System.Array.Clear(Train.m_aPaO, a * 16, 16);
+        System.Array.Clear(Station.m_aSS, a * 16, 16);
         b = 1;
         return b;
     }
@@ -1679,8 +1684,8 @@ internal partial class MainCanvas : Canvas
             }
         }
         // Both seeds are in the top-left 64x64 corner.
-        m_sbaMapTyp[RND_get(64) * 256 + RND_get(64)] = 3;
-        m_sbaMapTyp[RND_get(64) * 256 + RND_get(64)] = 3;
+        setMapTyp(RND_get(64), RND_get(64), 3);
+        setMapTyp(RND_get(64), RND_get(64), 3);
         short m;
         int n, p, r, s, t;
         int v = 0;

@@ -71,6 +71,7 @@ internal class GameWindow : System.Windows.Forms.Form
         a.AcceptButton = c;
         a.ShowDialog(this);
         Focus();
+        m_mc.m_iKeypad = m_mc.m_iKeyLatch = 0;
         sbyte[] d = new J_String(b.Text + "\0").getBytes();
         fixed (sbyte* f = d)
         {

@@ -76,6 +76,20 @@ public class TrainTests
     }
 
     [Fact]
+    public void ATrainBoughtIntoASoldTrainsRowStartsStandingEmptyAtNoPlatform()
+    {
+        var a = line();
+        a.buyTrain();
+        Train.place(0, 101, 110, 0);
+        a.m_sba[2] = 0;
+        for (int b = 0; b < 99 && (Train.getTakeP(0) == 0 || Train.m_SP[0] <= 0); b++)
+            a.frame(6000);
+        a.sellTrain(0);
+        a.buyTrain();
+        Assert.Equal(new[] { 0, -1, 0 }, new[] { Train.m_SP[0], Train.m_NF[0], Train.getTakeP(0) });
+    }
+
+    [Fact]
     public void DeadEndsTurnTrainsStopsLastTheDwellAndRemovedTrackUnplaces()
     {
         var a = line();

@@ -39,4 +39,12 @@ public class View3DTests
         Assert.Equal(a.m_swa[1] * 100, a.m_swa[3]);
         Assert.Equal(a.m_swa[2] * 100, a.m_swa[4]);
     }
+
+    [Fact]
+    public void ANewGamesGroundIn3DMatchesItsMapOnEveryTile()
+    {
+        var a = Play.newGame();
+        for (int b = 0; b < 65536; b++)
+            Assert.Equal(MainCanvas.getTileColor(a.m_sbaMapTyp[b]), a.m_praGround[b / 2048 * 32 + b % 256 / 8].getColorArray()[b / 256 % 8 * 8 + b % 8]);
+    }
 }
