@@ -33,8 +33,10 @@ internal class GameWindow : System.Windows.Forms.Form
         m_dwLast = Module1.timeGetTime();
         m_timer.Interval = 16;
         m_timer.Tick += (s, e) => tick();
-        m_timer.Start();
         resize();
+        m_mc.frame(0);
+        m_mc.layoutWnd();
+        m_timer.Start();
     }
 
     /// <summary>
