@@ -110,25 +110,46 @@ internal partial class MainCanvas
     }
 
     /// <summary>
-    /// Writes the game into slot; mode 1 tells the player so.
+    /// Writes the game into slot; mode 1 tells the player so. The game is written beside the slot
+    /// and takes its place only when all of it was written, so a save that fails (a full disk)
+    /// keeps the slot as it was, says so and returns 0.
     /// </summary>
-    public void saveGame(int slot, int mode)
+    public byte saveGame(int slot, int mode)
     {
-        using (FileStream a = File.Create(getSavePath(slot)))
+        byte d = 1;
+        string f = getSavePath(slot) + ".tmp";
+        try
         {
-            DataOutputStream b = new DataOutputStream(new BufferedStream(a));
-            foreach (MTP c in getSaveAry(0))
+            using (FileStream a = File.Create(f))
             {
-                SPWrite(b, c);
+                DataOutputStream b = new DataOutputStream(new BufferedStream(a));
+                foreach (MTP c in getSaveAry(0))
+                {
+                    SPWrite(b, c);
+                }
+                b.close();
             }
-            b.close();
+            if (File.Exists(getSavePath(slot)))
+            {
+                File.Replace(f, getSavePath(slot), null);
+            }
+            else
+            {
+                File.Move(f, getSavePath(slot));
+            }
+            m_lSaveDT = m_la[0];
         }
-        m_lSaveDT = m_la[0];
-        if (mode != 0)
+        catch (System.Exception)
         {
-            putMsg(new J_String("Saved to slot " + (slot + 1)), 2000);
+            File.Delete(f);
+            d = 0;
+        }
+        if (d == 0 || mode != 0)
+        {
+            putMsg(new J_String(d == 0 ? "Save failed" : "Saved to slot " + (slot + 1)), 2000);
         }
         repaint();
+        return d;
     }
 
     /// <summary>

@@ -4483,8 +4483,7 @@ internal partial class MainCanvas : Canvas
             return a;
         }
 
-        saveGame(2, 0);
-        a = 1;
+        a = saveGame(2, 0);
         return a;
     }
 
@@ -4552,6 +4551,7 @@ internal partial class MainCanvas : Canvas
         }
         catch (System.Exception e)
         {
+            throw;
         }
     }
 

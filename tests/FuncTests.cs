@@ -118,4 +118,27 @@ public class FuncTests
         Assert.Equal(11, a.m_iState);
         Assert.Equal(d, a.m_la[0]);
     }
+
+    [Fact]
+    public void SaveThatCannotBeWrittenFailsAndSaysSo()
+    {
+        var a = Play.newGame();
+        Assert.ThrowsAny<System.Exception>(() => a.SPWrite(new DataOutputStream(new MemoryStream(new byte[16])), a.getSaveAry(0)[4]));
+        File.Delete(MainCanvas.getSavePath(2));
+        Directory.CreateDirectory(MainCanvas.getSavePath(2));
+        a.m_sba[5] = 1;
+        long d = a.m_lSaveDT;
+        a.m_la[0] = d + 60000L;
+        try
+        {
+            Assert.Equal(0, a.saveAuto());
+        }
+        finally
+        {
+            Directory.Delete(MainCanvas.getSavePath(2));
+        }
+        Assert.Equal(d, a.m_lSaveDT);
+        Assert.Equal("Save failed", TUW_Text.m_sa[TUWnd.getText(a.m_iWndMsg, 0)].m_s);
+        Assert.False(File.Exists(MainCanvas.getSavePath(2) + ".tmp"));
+    }
 }
