@@ -787,8 +787,6 @@ internal partial class MainCanvas : Canvas
         {
             return 0;
         }
-        m_la[3] += c * 8 / 10;
-        addFund(-c);
         int d;
         int f = m_iTrainC + m_iTrainS;
         int g = ((isPlugin(2) != 0) ? (d = 1000) : (d = 50));
@@ -802,6 +800,8 @@ internal partial class MainCanvas : Canvas
         {
             return 0;
         }
+        m_la[3] += c * 8 / 10;
+        addFund(-c);
         if (Train.size() <= a)
         {
             Train.resize(a + 1);
