@@ -4495,9 +4495,15 @@ internal partial class MainCanvas : Canvas
         hc.connect();
         b = new sbyte[1024];
         a = hc.openInputStream();
-        int c = a.read(b);
-        a.close();
-        hc.close();
+        try
+        {
+            int c = a.read(b);
+        }
+        finally
+        {
+            a.close();
+            hc.close();
+        }
     }
 
     public int SPRead(DataInputStream dis, MTP mtp)
