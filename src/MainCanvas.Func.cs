@@ -117,7 +117,7 @@ internal partial class MainCanvas
     public byte saveGame(int slot, int mode)
     {
         byte d = 1;
-        string f = getSavePath(slot) + ".tmp";
+        string e = getSavePath(slot), f = e + ".tmp";
         try
         {
             using (FileStream a = File.Create(f))
@@ -129,13 +129,13 @@ internal partial class MainCanvas
                 }
                 b.close();
             }
-            if (File.Exists(getSavePath(slot)))
+            if (File.Exists(e))
             {
-                File.Replace(f, getSavePath(slot), null);
+                File.Replace(f, e, null);
             }
             else
             {
-                File.Move(f, getSavePath(slot));
+                File.Move(f, e);
             }
             m_lSaveDT = m_la[0];
         }
