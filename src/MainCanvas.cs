@@ -58,9 +58,7 @@ internal partial class MainCanvas : Canvas
     /// </summary>
     public byte initFont()
     {
-        int c;
-        byte a;
-        int b = ((getHeight() < getWidth()) ? (c = getHeight()) : (c = getWidth()));
+        int b = ((getHeight() < getWidth()) ? getHeight() : getWidth());
         if (b == 0)
         {
             return 0;
@@ -3114,19 +3112,16 @@ internal partial class MainCanvas : Canvas
         int b, c;
         byte d;
         int f;
-        byte g;
         int h = m_iBlockSize;
         m_swa[0] += (short)a;
         if (m_swa[0] < 1)
         {
             m_swa[0] = 7;
         }
-        int i;
-        b = ((getHeight() < getWidth()) ? (i = getHeight()) : (i = getWidth()));
-        int l;
+        b = ((getHeight() < getWidth()) ? getHeight() : getWidth());
         // Block size is the shorter side *8/zoom/20, at least max(2, side/256). For example, an
         // 800-pixel side at zoom 2 gives 160.
-        c = ((2 > b / 256) ? (l = 2) : (l = b / 256));
+        c = ((2 > b / 256) ? 2 : b / 256);
         if (b * 8 / m_swa[0] / 20 > c)
         {
             f = b * 8 / m_swa[0] / 20;
@@ -4266,7 +4261,7 @@ internal partial class MainCanvas : Canvas
             }
             s = new J_String(b, 0, a);
         }
-        catch (System.Exception c)
+        catch (System.Exception)
         {
         }
         return a;
@@ -4285,7 +4280,7 @@ internal partial class MainCanvas : Canvas
                 v[a] = dis.readLong();
             }
         }
-        catch (System.Exception a)
+        catch (System.Exception)
         {
         }
     }
@@ -4300,7 +4295,7 @@ internal partial class MainCanvas : Canvas
                 v[a] = dis.readInt();
             }
         }
-        catch (System.Exception a)
+        catch (System.Exception)
         {
         }
     }
@@ -4315,7 +4310,7 @@ internal partial class MainCanvas : Canvas
                 v[a] = dis.readShort();
             }
         }
-        catch (System.Exception a)
+        catch (System.Exception)
         {
         }
     }
@@ -4330,7 +4325,7 @@ internal partial class MainCanvas : Canvas
                 v[a] = dis.readByte();
             }
         }
-        catch (System.Exception a)
+        catch (System.Exception)
         {
         }
     }
@@ -4535,29 +4530,22 @@ internal partial class MainCanvas : Canvas
 
     public void SPWrite(DataOutputStream dos, MTP mtp)
     {
-        try
+        writeDOS(dos, mtp.m_sName);
+        if (mtp.sb != null)
         {
-            writeDOS(dos, mtp.m_sName);
-            if (mtp.sb != null)
-            {
-                writeDOSAry(dos, mtp.sb);
-            }
-            if (mtp.sw != null)
-            {
-                writeDOSAry(dos, mtp.sw);
-            }
-            if (mtp.sdw != null)
-            {
-                writeDOSAry(dos, mtp.sdw);
-            }
-            if (mtp.sqw != null)
-            {
-                writeDOSAry(dos, mtp.sqw);
-            }
+            writeDOSAry(dos, mtp.sb);
         }
-        catch (System.Exception e)
+        if (mtp.sw != null)
         {
-            throw;
+            writeDOSAry(dos, mtp.sw);
+        }
+        if (mtp.sdw != null)
+        {
+            writeDOSAry(dos, mtp.sdw);
+        }
+        if (mtp.sqw != null)
+        {
+            writeDOSAry(dos, mtp.sqw);
         }
     }
 
