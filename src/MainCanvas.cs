@@ -136,17 +136,15 @@ internal partial class MainCanvas : Canvas
     /// </summary>
     public int m_strlen(sbyte[] a)
     {
-        int b, c;
+        int b;
         for (b = 0; b < a.Length; b++)
         {
             if (a[b] == 0)
             {
-                c = b;
                 break;
             }
         }
-        c = b;
-        return c;
+        return b;
     }
 
     /// <summary>
@@ -340,8 +338,7 @@ internal partial class MainCanvas : Canvas
     public void setSByteA(sbyte[] a, int off, int len, J_String s)
     {
         int b;
-        sbyte[] c = null;
-        c = s.getBytes();
+        sbyte[] c = s.getBytes();
 
         for (b = 0; b < a.Length && len > 0; b++)
         {
@@ -369,14 +366,12 @@ internal partial class MainCanvas : Canvas
     public sbyte[] toASBFromABit(sbyte[] asb, int i, int n)
     {
         int a;
-        sbyte[] b = null;
-        b = new sbyte[n * 8];
+        sbyte[] b = new sbyte[n * 8];
         for (a = 0; a < n; a++)
         {
             toASBFromBit(b, a * 8, asb[a + i]);
         }
-        sbyte[] c = b;
-        return c;
+        return b;
     }
 
     public void toASBFromBit(sbyte[] asb, int i, int bt)
@@ -461,7 +456,7 @@ internal partial class MainCanvas : Canvas
     public void trainGetOff(int n, int st)
     {
         int a, b;
-        int c = 0;
+        int c;
         for (c = 0; c < 16; c++)
         {
             b = n * 16 + c;
@@ -600,7 +595,6 @@ internal partial class MainCanvas : Canvas
         int c;
         int d = 0;
         int f = -1;
-        d = 0;
         if (b is >= 9 and <= 20)
         {
             f = 0;
@@ -650,7 +644,7 @@ internal partial class MainCanvas : Canvas
     public int[] advanceTrain_nextCount(int ms)
     {
         int a, b, c, d;
-        int[] f = null;
+        int[] f;
         c = 0;
         f = new int[Train.size() + 1];
         int g, h, i;
@@ -680,7 +674,6 @@ internal partial class MainCanvas : Canvas
                     continue;
                 }
                 int m;
-                int n = a * 2;
                 g = Train.m_SP[a];
                 // A negative speed is a dwell countdown. The train leaves only when it reaches
                 // exactly 0, so researchNextCount has to make the steps land on 0 rather than step
@@ -785,9 +778,8 @@ internal partial class MainCanvas : Canvas
         {
             return 0;
         }
-        int d;
         int f = m_iTrainC + m_iTrainS;
-        int g = ((isPlugin(2) != 0) ? (d = 1000) : (d = 50));
+        int d = ((isPlugin(2) != 0) ? 1000 : 50);
         // Takes the first slot whose m_aRN is -2, or the first one past the current size. The
         // limit is 1000 trains when plugin 2 is present and 50 otherwise. isPlugin currently
         // always reports 1.
@@ -850,7 +842,7 @@ internal partial class MainCanvas : Canvas
     /// </summary>
     public int checkArrowKey()
     {
-        int[] a = null;
+        int[] a;
         int b;
         if (m_sbaKey[0] == 1 || m_sbaKey[1] == 1 || m_sbaKey[2] == 1 || m_sbaKey[3] == 1)
         {
@@ -1777,21 +1769,21 @@ internal partial class MainCanvas : Canvas
         Rail.resize(0);
         for (m = 0; m < 64; m = (short)(m + 1))
         {
-            RndMap[(int)m] = m;
+            RndMap[m] = m;
         }
         // Shuffles 0..63 by swapping each entry with a random one. develop uses this order.
         for (h = 0; h < 64; h = (short)(h + 1))
         {
-            bc = RndMap[(int)h];
+            bc = RndMap[h];
             w = RND_get(64);
-            RndMap[(int)h] = RndMap[w];
+            RndMap[h] = RndMap[w];
             RndMap[w] = bc;
         }
     }
 
     public Group createGroup_main(int no, int[] ia, int clr)
     {
-        Group a = null;
+        Group a;
         m_praBuilding[no * 2] = createPrimitive(ia, clr, 3);
         m_praBuilding[no * 2 + 1] = createPrimitive(ia, clr, 4);
         a = new Group();
@@ -1803,8 +1795,7 @@ internal partial class MainCanvas : Canvas
         {
             a.addElement(m_praBuilding[no * 2 + 1]);
         }
-        Group b = a;
-        return b;
+        return a;
     }
 
     /// <summary>
@@ -1814,12 +1805,11 @@ internal partial class MainCanvas : Canvas
     public Primitive createPrimitive(int[] ia, int clr, int type)
     {
         int a, b, c, d;
-        Primitive f = null;
+        Primitive f;
         int g, h;
         Primitive i;
         int[] l;
-        int[] m = null;
-        l = null;
+        int[] m;
         h = 0;
         d = ((type == 3) ? 3 : 4);
         for (b = 0; b < ia.Length; b++)
@@ -1867,20 +1857,17 @@ internal partial class MainCanvas : Canvas
     /// </summary>
     public Vector3D createNormalArray(int[] ia, int idx)
     {
-        Vector3D a = null;
-        Vector3D b = null;
-        a = new Vector3D(ia[idx + 3] - ia[idx], ia[idx + 4] - ia[idx + 1], ia[idx + 5] - ia[idx + 2]);
-        b = new Vector3D(ia[idx + 6] - ia[idx], ia[idx + 7] - ia[idx + 1], ia[idx + 8] - ia[idx + 2]);
+        Vector3D a = new Vector3D(ia[idx + 3] - ia[idx], ia[idx + 4] - ia[idx + 1], ia[idx + 5] - ia[idx + 2]);
+        Vector3D b = new Vector3D(ia[idx + 6] - ia[idx], ia[idx + 7] - ia[idx + 1], ia[idx + 8] - ia[idx + 2]);
         a.cross(b);
-        Vector3D c = a;
-        return c;
+        return a;
     }
 
     public void createNormalArray(Primitive pr)
     {
         int a;
-        int[] b = null;
-        Vector3D c = null;
+        int[] b;
+        Vector3D c;
         int d = 12;
         if (pr.getPrimitiveType() == 3)
         {
@@ -2121,8 +2108,7 @@ internal partial class MainCanvas : Canvas
     {
         int a, b;
         int[] c;
-        int[] d = null;
-        c = null;
+        int[] d;
         if (m_sba[6] == 1)
         {
             return;
@@ -2191,9 +2177,9 @@ internal partial class MainCanvas : Canvas
     public void extendRail(int d, int s)
     {
         int a, b, c, f, g, h, i, l, m;
-        int[] n = null;
+        int[] n;
         int p, r, t, v, w, x, y;
-        int[] z = null;
+        int[] z;
         m_sqwCost = 0L;
         if (d < 0)
         {
@@ -3234,8 +3220,7 @@ internal partial class MainCanvas : Canvas
 
     public void getTimeString(ref J_String a, long t)
     {
-        Calendar b = null;
-        b = Calendar.getInstance();
+        Calendar b = Calendar.getInstance();
         b.setTimeInMillis(t);
         getTimeString_main(ref a, b);
     }
@@ -3679,7 +3664,7 @@ internal partial class MainCanvas : Canvas
     /// </summary>
     public unsafe void putMap3D()
     {
-        Graphics3D a = null;
+        Graphics3D a;
         int b, c, d, f, g, h, i, l, m, n, p, r, s, t, v;
         Light w;
         int x, y;
@@ -3689,17 +3674,7 @@ internal partial class MainCanvas : Canvas
         int @do, dt, dw, cy, hc, len;
         int[] e8;
         int f3;
-        Vector3D ms = null, lp, normal = null;
-        lp = normal = null;
-        bj = null;
-        w = null;
-        f0 = f1 = null;
-        e8 = null;
-        cd = null;
-        bx = bz = null;
-        ca = null;
-        cc = null;
-        e5 = null;
+        Vector3D ms, lp, normal;
         a = m_tug.m_g3;
         Module1.wglMakeCurrent(m_gl.m_hDC, Module1.g_hRC);
         Module1.glClear(16640u);
@@ -3924,7 +3899,7 @@ internal partial class MainCanvas : Canvas
     /// </summary>
     public void set3dCursor()
     {
-        int[] a = null;
+        int[] a;
         int b;
         int c = m_swa[1] * 100;
         b = m_swa[2] * 100;
@@ -4005,10 +3980,8 @@ internal partial class MainCanvas : Canvas
 
     public unsafe void putMsg(sbyte* s, int t)
     {
-        J_String a = null;
-        a = new J_String(s);
-        J_String b = new J_String(a);
-        putMsg(b, t);
+        J_String a = new J_String(s);
+        putMsg(a, t);
     }
 
     public void putMsg(J_String s, int t)
@@ -4114,7 +4087,6 @@ internal partial class MainCanvas : Canvas
 
     public void putStation()
     {
-        int a = searchStIndex();
         putStationState(m_iWndStationName);
         TUWnd2.put(m_iWndStationName);
         TUWnd2.put(m_iWndStationState);
@@ -4246,8 +4218,7 @@ internal partial class MainCanvas : Canvas
     public int readDIS(DataInputStream dis, J_String s)
     {
         int a;
-        sbyte[] b = null;
-        b = new sbyte[4096];
+        sbyte[] b = new sbyte[4096];
         a = 0;
         try
         {
@@ -4485,14 +4456,13 @@ internal partial class MainCanvas : Canvas
     public void saveGameNet_read_close(HttpConnection hc)
     {
         InputStream a;
-        sbyte[] b = null;
-        a = null;
+        sbyte[] b;
         hc.connect();
         b = new sbyte[1024];
         a = hc.openInputStream();
         try
         {
-            int c = a.read(b);
+            a.read(b);
         }
         finally
         {
@@ -4505,8 +4475,6 @@ internal partial class MainCanvas : Canvas
     {
         int a;
         J_String b = null;
-        a = 0;
-        b = null;
         a = readDIS(dis, b) + 1;
         if (mtp.sb != null)
         {
@@ -4819,15 +4787,15 @@ internal partial class MainCanvas : Canvas
     {
         if (l < 0L)
         {
-            m_sdwa[6] = (int)((long)m_sdwa[6] - l);
-            m_sdwa[7] = (int)((long)m_sdwa[7] - l);
-            m_sdwa[8] = (int)((long)m_sdwa[8] - l);
+            m_sdwa[6] = (int)(m_sdwa[6] - l);
+            m_sdwa[7] = (int)(m_sdwa[7] - l);
+            m_sdwa[8] = (int)(m_sdwa[8] - l);
         }
         else
         {
-            m_sdwa[0] = (int)((long)m_sdwa[0] + l);
-            m_sdwa[1] = (int)((long)m_sdwa[1] + l);
-            m_sdwa[2] = (int)((long)m_sdwa[2] + l);
+            m_sdwa[0] = (int)(m_sdwa[0] + l);
+            m_sdwa[1] = (int)(m_sdwa[1] + l);
+            m_sdwa[2] = (int)(m_sdwa[2] + l);
         }
         setFund(m_la[1] + l);
     }
@@ -4928,8 +4896,7 @@ internal partial class MainCanvas : Canvas
 
     public void setPrimitiveTrainClr(int c)
     {
-        int[] a = null;
-        a = m_prTrain.getColorArray();
+        int[] a = m_prTrain.getColorArray();
         a[4] = c;
         a[3] = c;
         a[2] = c;

@@ -115,7 +115,7 @@ internal static class Train
             h = g < getMaxSP_um(a) ? getAcceleration(a) : 0;
             b = walk(a, (long)g * ms + (long)h * ms * ms / 2L, 0);
             c = h == 0 ? (b + g - 1) / g : (long)((System.Math.Sqrt((double)g * g + 2.0 * h * b) - g) / h);
-            while ((long)g * c + (long)h * c * c / 2L < b)
+            while (g * c + h * c * c / 2L < b)
             {
                 c++;
             }
@@ -184,7 +184,7 @@ internal static class Train
     {
         for (int a = 0; a < size(); a++)
         {
-            if (System.Array.IndexOf(r, (int)m_aRN[a * 2]) != -1)
+            if (System.Array.IndexOf(r, m_aRN[a * 2]) != -1)
             {
                 m_aRN[a * 2] = -1;
                 m_SP[a] = 0;
