@@ -273,8 +273,7 @@ internal partial class MainCanvas : Canvas
             }
             a *= 2;
         }
-        int b = a;
-        return b;
+        return a;
     }
 
     /// <summary>
@@ -632,8 +631,7 @@ internal partial class MainCanvas : Canvas
         // The building's "in" counter grows by about a/2^d*8, plus 1. It is an sbyte, so large
         // additions wrap.
         addBuildingIn(y, x, a * 8 / pow_2(d) + 1);
-        c = a;
-        return c;
+        return a;
     }
 
     /// <summary>
@@ -1370,8 +1368,7 @@ internal partial class MainCanvas : Canvas
         {
             a = 0;
         }
-        byte b = a;
-        return b;
+        return a;
     }
 
     /// <summary>
@@ -1624,7 +1621,7 @@ internal partial class MainCanvas : Canvas
         {
             return -1;
         }
-        int d, f;
+        int d;
         // Land the player does not own yet (any type other than 0) is bought first, at its land
         // value.
         if (getMapTyp(b, a) != 0)
@@ -1636,14 +1633,12 @@ internal partial class MainCanvas : Canvas
         setMapTyp(b, a, 8, c);
         m_la[3] += 12000L;
         addFund(-15000L);
-        f = c;
-        return f;
+        return c;
     }
 
     public int constructForm()
     {
         int a = Rail.addForm(m_swa[1], m_swa[2]);
-        int b;
         if (a == -1)
         {
             return -1;
@@ -1651,8 +1646,7 @@ internal partial class MainCanvas : Canvas
         setMapIdx(m_swa[1], m_swa[2], a);
         m_la[3] += 4000L;
         addFund(-5000L);
-        b = a;
-        return b;
+        return a;
     }
 
     /// <summary>
@@ -2081,8 +2075,7 @@ internal partial class MainCanvas : Canvas
         {
             b = a;
         }
-        int f = b;
-        return f;
+        return b;
     }
 
     /// <summary>
@@ -2430,8 +2423,7 @@ internal partial class MainCanvas : Canvas
         {
             a += 86400000;
         }
-        int b = a;
-        return b;
+        return a;
     }
 
     public int getMfU(long a)
@@ -2783,8 +2775,7 @@ internal partial class MainCanvas : Canvas
         {
             a = 8 - a;
         }
-        int b = a;
-        return b;
+        return a;
     }
 
     public int getVectorDiffFromD(int a, int b)
@@ -2845,8 +2836,7 @@ internal partial class MainCanvas : Canvas
         {
             if (getMfU(Train.m_aMY[a * 2]) == y && getMfU(Train.m_aMX[a * 2]) == x)
             {
-                b = a;
-                return b;
+                return a;
             }
         }
         b = -1;
@@ -2994,8 +2984,7 @@ internal partial class MainCanvas : Canvas
         {
             a++;
         }
-        int b = a;
-        return b;
+        return a;
     }
 
     /// <summary>
@@ -3179,12 +3168,10 @@ internal partial class MainCanvas : Canvas
         }
         do
         {
-            int g;
             // Steps are at most one hour. A step that would cross an hour boundary is cut to end
             // exactly on it, so the hourly passenger and town updates run once per game hour and
             // never get skipped.
-            g = ((ms - a < 3600000) ? (ms - a) : 3600000);
-            c = g;
+            c = ((ms - a < 3600000) ? (ms - a) : 3600000);
             b = getHour(c);
             if (b != getHour())
             {
@@ -3214,8 +3201,7 @@ internal partial class MainCanvas : Canvas
         }
         while (ms > a);
         putDT();
-        d = a;
-        return d;
+        return a;
     }
 
     public void getTimeString(ref J_String a, long t)
@@ -3645,8 +3631,7 @@ internal partial class MainCanvas : Canvas
             a = 1;
         }
 
-        byte c = a;
-        return c;
+        return a;
     }
 
     /// <summary>
@@ -4314,8 +4299,7 @@ internal partial class MainCanvas : Canvas
         }
 
         readDIS(dis, v);
-        long[] b = v;
-        return b;
+        return v;
     }
 
     public int[] readDISAry(DataInputStream dis, int[] v)
@@ -4327,8 +4311,7 @@ internal partial class MainCanvas : Canvas
         }
 
         readDIS(dis, v);
-        int[] b = v;
-        return b;
+        return v;
     }
 
     public short[] readDISAry(DataInputStream dis, short[] v)
@@ -4340,8 +4323,7 @@ internal partial class MainCanvas : Canvas
         }
 
         readDIS(dis, v);
-        short[] b = v;
-        return b;
+        return v;
     }
 
     public sbyte[] readDISAry(DataInputStream dis, sbyte[] v)
@@ -4353,8 +4335,7 @@ internal partial class MainCanvas : Canvas
         }
 
         readDIS(dis, v);
-        sbyte[] b = v;
-        return b;
+        return v;
     }
 
     /// <summary>
@@ -4972,8 +4953,7 @@ internal partial class MainCanvas : Canvas
         }
         while ((1 << v & d) == 0);
 
-        int a = v;
-        return a;
+        return v;
     }
 
     public static int[] m_iaKA = new int[19];
