@@ -1695,14 +1695,14 @@ internal partial class MainCanvas : Canvas
             }
         }
         t = 0;
-        int w, x, y, z, @as;
+        int w, x, y;
         while (t < 400)
         {
-            @as = RND_get(256);
-            z = RND_get(256);
-            if (getMapTyp(@as, z) == 2)
+            y = RND_get(256);
+            x = RND_get(256);
+            if (getMapTyp(y, x) == 2)
             {
-                setMapTyp(@as, z, 3);
+                setMapTyp(y, x, 3);
                 t++;
             }
         }
@@ -1729,13 +1729,13 @@ internal partial class MainCanvas : Canvas
         short bc;
         while (r < 128)
         {
-            int bt, by;
+            int bx, by;
             by = RND_get(206) + 6;
-            bt = RND_get(206) + 6;
+            bx = RND_get(206) + 6;
             for (p = 0; p < 4; p++)
             {
                 y = by + RND_get(3) - 1;
-                x = bt + RND_get(3) - 1;
+                x = bx + RND_get(3) - 1;
                 if (getMapTyp(y, x) == 2)
                 {
                     constructBuilding(y, x, RND_get(5) / 4 + 9);
@@ -2273,18 +2273,18 @@ internal partial class MainCanvas : Canvas
             }
             else if (z != null)
             {
-                int @as, bc;
+                int ny, nx;
                 if (g == -1)
                 {
-                    bc = f + b;
-                    @as = c + a;
+                    ny = f + b;
+                    nx = c + a;
                 }
                 else
                 {
-                    bc = f - b;
-                    @as = c - a;
+                    ny = f - b;
+                    nx = c - a;
                 }
-                if (Bunki.isSet(f, c, d, bc, @as) != 0)
+                if (Bunki.isSet(f, c, d, ny, nx) != 0)
                 {
                     if (g != -1)
                     {
@@ -3288,7 +3288,7 @@ internal partial class MainCanvas : Canvas
             case 3:
                 TUWnd2.put(m_iWndBG);
                 TUWnd2.put(m_iWndTitleBG);
-                TUWnd.rx(m_iWndTitleLogin, 4, new J_String(LoginID));
+                TUWnd.setString(m_iWndTitleLogin, 4, new J_String(LoginID));
                 toAsterString(ref d, LoginPass);
                 TUWnd.setString(m_iWndTitleLogin, 5, d);
                 TUWnd2.put(m_iWndTitleLogin);
@@ -3656,10 +3656,10 @@ internal partial class MainCanvas : Canvas
         Light bj;
         int bt, by;
         Transform bx, bz, ca, cc, cd, e5, f0, f1;
-        int @do, dt, dw, cy, hc, len;
+        int fy, fx, ty, tx, hc, len;
         int[] e8;
         int f3;
-        Vector3D ms, lp, normal;
+        Vector3D eye, at, up;
         a = m_tug.m_g3;
         Module1.wglMakeCurrent(m_gl.m_hDC, Module1.g_hRC);
         Module1.glClear(16640u);
@@ -3676,10 +3676,10 @@ internal partial class MainCanvas : Canvas
         }
 
         a.setParallelView(x, y);
-        ms = new Vector3D(m_sdwa[13] / 20 + 500, m_sdwa[12] / 20 - 1000, 1000f);
-        lp = new Vector3D(m_sdwa[13] / 20, m_sdwa[12] / 20, 0f);
-        normal = new Vector3D(0f, 0f, 1f);
-        m_trans.lookAt(ms, lp, normal);
+        eye = new Vector3D(m_sdwa[13] / 20 + 500, m_sdwa[12] / 20 - 1000, 1000f);
+        at = new Vector3D(m_sdwa[13] / 20, m_sdwa[12] / 20, 0f);
+        up = new Vector3D(0f, 0f, 1f);
+        m_trans.lookAt(eye, at, up);
         a.setTransform(m_trans);
         bj = new Light();
         bj.setMode(128);
@@ -3700,16 +3700,7 @@ internal partial class MainCanvas : Canvas
         }
         a.renderObject3D(m_prSea, null);
         b = 0;
-        int x_inner;
-        if (y > x)
-        {
-            x_inner = y;
-        }
-        else
-        {
-            x_inner = x;
-        }
-        bt = x_inner / 100;
+        bt = ((y > x) ? y : x) / 100;
         v = m_swa[1] - bt;
         t = m_swa[2] - bt;
         s = m_swa[1] + bt;
@@ -3848,14 +3839,14 @@ internal partial class MainCanvas : Canvas
             {
                 continue;
             }
-            dw = Rail.m_iFY[g];
-            dt = Rail.m_iFX[g];
-            @do = Rail.m_iTY[g];
-            cy = Rail.m_iTX[g];
+            fy = Rail.m_iFY[g];
+            fx = Rail.m_iFX[g];
+            ty = Rail.m_iTY[g];
+            tx = Rail.m_iTX[g];
             cd = new Transform();
-            cd.translate((dt + cy) / 2, (dw + @do) / 2, 0f);
-            cd.rotate(0f, 0f, 1f, TUJLib.getAngle(dw, dt, @do, cy));
-            len = TUJLib.getLength(dw, dt, @do, cy);
+            cd.translate((fx + tx) / 2, (fy + ty) / 2, 0f);
+            cd.rotate(0f, 0f, 1f, TUJLib.getAngle(fy, fx, ty, tx));
+            len = TUJLib.getLength(fy, fx, ty, tx);
             cd.scale((float)(len / 100d), 1f, 1f);
             a.renderObject3D(m_prRail, cd);
             b++;

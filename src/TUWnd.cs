@@ -60,14 +60,6 @@ internal static class TUWnd
         TUW_Text.m_sa[getText(w, r)] = new J_String(s);
     }
 
-    /// <summary>
-    /// Rewrites row r with s.
-    /// </summary>
-    public static void rx(int w, int r, J_String s)
-    {
-        setString(w, r, s);
-    }
-
     public static void setTextFC(int w, int r, int c)
     {
         TUW_Text.m_iaFC[getText(w, r)] = c;
