@@ -2433,12 +2433,12 @@ internal partial class MainCanvas : Canvas
     }
 
     /// <summary>
-    /// Converts internal train units to rail units, rounding to nearest: 288000000 units per rail
-    /// unit, with half of that added before dividing.
+    /// Converts internal train units to rail units, rounding to nearest: Rail.U_PER_R units per
+    /// rail unit, with half of that added before dividing.
     /// </summary>
     public int getRfU(long a)
     {
-        int b = (int)((a + 144000000L) / 288000000L);
+        int b = (int)((a + Rail.U_PER_R / 2) / Rail.U_PER_R);
         return b;
     }
 
@@ -2453,11 +2453,11 @@ internal partial class MainCanvas : Canvas
     }
 
     /// <summary>
-    /// Inverse of getRfU: a*1152*1000*250 = a*288000000.
+    /// Inverse of getRfU.
     /// </summary>
     public long getUfR(int a)
     {
-        long b = a * 1152L * 1000L * 250L;
+        long b = a * Rail.U_PER_R;
         return b;
     }
 

@@ -4,7 +4,7 @@
 internal static partial class Rail
 {
     /// <summary>
-    /// Train units per rail unit, as MainCanvas.getUfR.
+    /// Train units per rail unit.
     /// </summary>
     public const long U_PER_R = 288000000L;
 
