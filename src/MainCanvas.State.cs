@@ -1,5 +1,5 @@
 /// <summary>
-/// The state machine: one call of frame per refresh turns the input into the jobs of the
+/// The state machine: one call of frame per refresh turns the input into the actions of the
 /// current screen (m_iState).
 /// </summary>
 internal partial class MainCanvas

@@ -97,14 +97,11 @@ internal partial class MainCanvas
         placeWnd(m_iWndTrainCmd, TUWnd.getWidth(m_iWndTrainList), c * (m_iTrainC + 1));
         placeWnd(m_iWndTrainState, a - TUWnd.getWidth(m_iWndTrainState), c);
         placeWnd(m_iWndTrainStateB, a - TUWnd.getWidth(m_iWndTrainStateB), c + TUWnd.getHeight(m_iWndTrainState));
-        foreach (int[] w in new[] { m_bFormDia == 0 ? new[] { m_iWndStationName, m_iWndStationState, m_iWndStationCmd } : new[] { m_iWndStationNameS, m_iWndStationState, m_iWndFormCmd } })
+        d = c + m_bFormDia * (getFontSize() + m_iDiaSizeY * 24);
+        foreach (int v in m_bFormDia == 0 ? new[] { m_iWndStationName, m_iWndStationState, m_iWndStationCmd } : new[] { m_iWndStationNameS, m_iWndStationState, m_iWndFormCmd })
         {
-            d = c + m_bFormDia * (getFontSize() + m_iDiaSizeY * 24);
-            foreach (int v in w)
-            {
-                placeWnd(v, a - TUWnd.getWidth(v), d);
-                d += TUWnd.getHeight(v);
-            }
+            placeWnd(v, a - TUWnd.getWidth(v), d);
+            d += TUWnd.getHeight(v);
         }
         placeWnd(m_iWndDiaM, 0, c);
         TUWnd.m_iaW[m_iWndDiaM] = m_iDiaSizeX * 78;

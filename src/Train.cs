@@ -5,7 +5,7 @@
 /// per game ms, or while the train stands at a platform the negative ms left there. m_NF is the
 /// platform it stands or last stood at. m_aRY, m_aRX are the rail points of its head [n*2] and tail
 /// [n*2+1], m_aMY, m_aMX their tiles. Each train has 16 passenger slots: m_aPaH riders from houses,
-/// m_aPaO from offices, Station.m_aSS where they boarded. m_NP and m_aRP[n*2+1] are not used yet.
+/// m_aPaO from offices, Station.m_aSS where they boarded. m_NP and m_aRP[n*2+1] are not used.
 /// </summary>
 internal static class Train
 {
