@@ -189,7 +189,7 @@ internal partial class MainCanvas : Canvas
         {
             n = -n;
         }
-        int a = ((n < 10L) ? 1 : ((n < 100L) ? 2 : ((n < 1000L) ? 3 : ((n < 10000L) ? 4 : ((n < 100000L) ? 5 : ((n < 1000000L) ? 6 : ((n < 10000000L) ? 7 : ((n < 100000000L) ? 8 : ((n < 1000000000L) ? 9 : ((n < 10000000000L) ? 10 : ((n < 100000000000L) ? 11 : 12))))))))))); ;
+        int a = ((n < 10L) ? 1 : ((n < 100L) ? 2 : ((n < 1000L) ? 3 : ((n < 10000L) ? 4 : ((n < 100000L) ? 5 : ((n < 1000000L) ? 6 : ((n < 10000000L) ? 7 : ((n < 100000000L) ? 8 : ((n < 1000000000L) ? 9 : ((n < 10000000000L) ? 10 : ((n < 100000000000L) ? 11 : 12)))))))))));
 
         return a;
     }
@@ -253,7 +253,7 @@ internal partial class MainCanvas : Canvas
         {
             n = -n;
         }
-        int a = ((n < 16L) ? 1 : ((n < 256L) ? 2 : ((n < 4096L) ? 3 : ((n < 65536L) ? 4 : ((n < 1048576L) ? 5 : ((n < 16777216L) ? 6 : ((n < 268435456L) ? 7 : 8))))))); ;
+        int a = ((n < 16L) ? 1 : ((n < 256L) ? 2 : ((n < 4096L) ? 3 : ((n < 65536L) ? 4 : ((n < 1048576L) ? 5 : ((n < 16777216L) ? 6 : ((n < 268435456L) ? 7 : 8)))))));
 
         return a;
     }
@@ -460,14 +460,13 @@ internal partial class MainCanvas : Canvas
         {
             b = n * 16 + c;
             int d, f, g, h, i, l;
-            int m = Train.m_aPaH[b], p;
+            int m = Train.m_aPaH[b];
             l = Train.m_aPaO[b];
             if (m + l == 0)
             {
                 break;
             }
             a = Station.m_aSS[b];
-            int r;
             int s = distance(a, st);
             // Passengers brought back to their own boarding station pay nothing. They go back into
             // that station's demand, clamped at 0, and their slot is removed.
@@ -476,23 +475,13 @@ internal partial class MainCanvas : Canvas
                 Station.m_PDH[a] -= m;
                 if (0 > Station.m_PDH[a])
                 {
-                    r = 0;
+                    Station.m_PDH[a] = 0;
                 }
-                else
-                {
-                    r = Station.m_PDH[a];
-                }
-                Station.m_PDH[a] = r;
                 Station.m_PDO[a] -= l;
                 if (0 > Station.m_PDO[a])
                 {
-                    p = 0;
+                    Station.m_PDO[a] = 0;
                 }
-                else
-                {
-                    p = Station.m_PDO[a];
-                }
-                Station.m_PDO[a] = p;
             }
             else
             {
@@ -975,45 +964,24 @@ internal partial class MainCanvas : Canvas
                 m_iMsgWait = 0;
                 repaint();
             }
-            int f, g, h, i;
             // Keeps the 3D position within 0..511999. In units of 1/2000 cell that is cells
             // 0..255.
             if (0 > m_sdwa[12])
             {
-                i = 0;
+                m_sdwa[12] = 0;
             }
-            else
-            {
-                i = m_sdwa[12];
-            }
-            m_sdwa[12] = i;
             if (0 > m_sdwa[13])
             {
-                h = 0;
+                m_sdwa[13] = 0;
             }
-            else
-            {
-                h = m_sdwa[13];
-            }
-            m_sdwa[13] = h;
             if (511999 < m_sdwa[12])
             {
-                g = 511999;
+                m_sdwa[12] = 511999;
             }
-            else
-            {
-                g = m_sdwa[12];
-            }
-            m_sdwa[12] = g;
             if (511999 < m_sdwa[13])
             {
-                f = 511999;
+                m_sdwa[13] = 511999;
             }
-            else
-            {
-                f = m_sdwa[13];
-            }
-            m_sdwa[13] = f;
             m_swa[1] = (short)(m_sdwa[12] / 20 / 100);
             m_swa[2] = (short)(m_sdwa[13] / 20 / 100);
         }
@@ -1176,43 +1144,22 @@ internal partial class MainCanvas : Canvas
                 m_iMsgWait = 0;
                 repaint();
             }
-            int i, l, m, n;
             if (0 > m_sdwa[12])
             {
-                n = 0;
+                m_sdwa[12] = 0;
             }
-            else
-            {
-                n = m_sdwa[12];
-            }
-            m_sdwa[12] = n;
             if (0 > m_sdwa[13])
             {
-                m = 0;
+                m_sdwa[13] = 0;
             }
-            else
-            {
-                m = m_sdwa[13];
-            }
-            m_sdwa[13] = m;
             if (511999 < m_sdwa[12])
             {
-                l = 511999;
+                m_sdwa[12] = 511999;
             }
-            else
-            {
-                l = m_sdwa[12];
-            }
-            m_sdwa[12] = l;
             if (511999 < m_sdwa[13])
             {
-                i = 511999;
+                m_sdwa[13] = 511999;
             }
-            else
-            {
-                i = m_sdwa[13];
-            }
-            m_sdwa[13] = i;
             m_swa[3] = (short)(m_sdwa[12] / 20 / 100 * 100);
             m_swa[4] = (short)(m_sdwa[13] / 20 / 100 * 100);
         }
@@ -1761,12 +1708,12 @@ internal partial class MainCanvas : Canvas
             }
         }
         Rail.resize(0);
-        for (m = 0; m < 64; m = (short)(m + 1))
+        for (m = 0; m < 64; m++)
         {
             RndMap[m] = m;
         }
         // Shuffles 0..63 by swapping each entry with a random one. develop uses this order.
-        for (h = 0; h < 64; h = (short)(h + 1))
+        for (h = 0; h < 64; h++)
         {
             bc = RndMap[h];
             w = RND_get(64);
