@@ -3604,7 +3604,7 @@ internal partial class MainCanvas : Canvas
         int bt, by;
         Transform bx, bz, ca, cc, cd, e5, f0, f1;
         int fy, fx, ty, tx, hc, len;
-        int[] e8;
+        int[] yx;
         int f3;
         Vector3D eye, at, up;
         a = m_tug.m_g3;
@@ -3710,9 +3710,9 @@ internal partial class MainCanvas : Canvas
             {
                 continue;
             }
-            e8 = Rail.getFormRYX(d);
+            yx = Rail.getFormRYX(d);
             cc = new Transform();
-            cc.translate(e8[1], e8[0], 0f);
+            cc.translate(yx[1], yx[0], 0f);
             cc.rotate(0f, 0f, 1f, Rail.getFormAngle360(d));
             a.renderObject3D(m_prPlatform, cc);
             b++;
