@@ -36,13 +36,21 @@ public class MapTests
         Station.m_Y[0] = 60;
         Station.m_X[0] = 60;
         Station.m_PDH[0] = 1000000;
-        int b = Building.size();
         a.frame(6000);
         Assert.Equal("01:00", TUW_Text.m_sa[TUWnd.getText(a.m_iWndTime, 0)].m_s);
         Assert.Equal(1, a.m_sdwa[14]);
-        Assert.Equal(b + 1, Building.size());
+        // One building on the cleared land, within 15 tiles of the station: the map's own
+        // buildings may leave entries there that it takes over, so Building.size() can stay.
+        int b = 0;
+        for (int c = 45; c <= 75; c++)
+        {
+            for (int d = 45; d <= 75; d++)
+            {
+                b += a.getMapTyp(c, d) >= 9 ? 1 : 0;
+            }
+        }
+        Assert.Equal(1, b);
         Assert.Equal(0, Station.m_PDH[0]);
-        Assert.InRange(Building.m_my[b], 45, 75);
         a.m_sba[2] = 1;
         a.frame(6000);
         Assert.Equal(1, a.m_sdwa[14]);
